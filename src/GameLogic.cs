@@ -348,7 +348,7 @@ public static class GameLogic {
 			} else if (currentState == GAME_STATE.MOVE_ACTION_SELECTED) {
 				if(tutorialMode) {
 					Objective.OBJECTIVE_RESULT objResult = TutorialScene.tutorialModule.updateKeyboardInput(KeyCode.Escape);
-					if(objResult == Objective.OBJECTIVE_RESULT.SUCCEED || objResult == Objective.OBJECTIVE_RESULT.NOT_APPLICABLE)
+					if(objResult == Objective.OBJECTIVE_RESULT.CLEARED || objResult == Objective.OBJECTIVE_RESULT.NOT_APPLICABLE)
 						backToIdle();
 				} else {
 					backToIdle();					

@@ -279,7 +279,7 @@ public class GameWorld : MonoBehaviour
 
 
 
-        if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.PLACEMENT)
+        if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING)
         {
             RepositionConfirmSpawnButton(currentSpawningPlayerId);
             updateUnitPortrait();
@@ -436,12 +436,12 @@ public class GameWorld : MonoBehaviour
                                 // let the Server knows that the client clicked tile
                                 if (isNetworked == true)
                                 {
-                                    if(GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.PLACEMENT
+                                    if(GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING
                                         && currentSpawningPlayerId != netMan.playerId)
                                     {
                                         return;
                                     }
-                                    else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.PLACEMENT
+                                    else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.UNIT_PLACING
                                         && (int)GameLogic.currentTurn != netMan.playerId)
                                     {
                                         return;
@@ -449,7 +449,7 @@ public class GameWorld : MonoBehaviour
                                     else
                                     {
                                         TutorialActionMessage tAct = new TutorialActionMessage();
-                                        tAct.type = TutorialActionMessage.NetTutorialMsgType.OnTileClick;
+                                        tAct.type = (int)NetworkMessageHandler.ACTION_TYPE.CLICKED_SPAWN_TILE;
                                         tAct.clickedTilePos = tileClicked.getMapPos();
                                         netMan.MessageServer(tAct, MessageTypes.ServerMsgType.TutorialAction);
                                         return;
@@ -751,12 +751,12 @@ public class GameWorld : MonoBehaviour
             /* Check if it's networked */
             if (GameLogic.tutorialMode == true && isNetworked == true)
             {
-                if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.PLACEMENT
+                if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING
                     && currentSpawningPlayerId != netMan.playerId)
                 {
                     // do nothing
                 }
-                else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.PLACEMENT
+                else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.UNIT_PLACING
                     && (int)GameLogic.currentTurn != netMan.playerId)
                 {
                     // do nothing
@@ -764,7 +764,7 @@ public class GameWorld : MonoBehaviour
                 else
                 {
                     TutorialActionMessage tAct = new TutorialActionMessage();
-                    tAct.type = TutorialActionMessage.NetTutorialMsgType.OnClickUnitIcon;
+                    tAct.type = (int)NetworkMessageHandler.ACTION_TYPE.CLICKED_SPAWN_ICON;
                     tAct.spawningUnitType = unitType;
                     tAct.isHero = isHero;
                     netMan.MessageServer(tAct, MessageTypes.ServerMsgType.TutorialAction);
@@ -1402,12 +1402,12 @@ public class GameWorld : MonoBehaviour
         }
         else
         {
-            if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.PLACEMENT
+            if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING
                 && currentSpawningPlayerId != netMan.playerId)
             {
                 // do nothing
             }
-            else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.PLACEMENT
+            else if (GameLogic.getCurrentGameState() != GameLogic.GAME_STATE.UNIT_PLACING
                 && (int)GameLogic.currentTurn != netMan.playerId)
             {
                 // do nothing

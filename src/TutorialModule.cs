@@ -290,7 +290,7 @@ public class TutorialModule
                         string unitName = data.getString(m_fileName + ".mainCamera.moveTo.onTarget");
                         Vector3 tileWorldPos = new Vector3();
                         // If the named unit is not found, no camera move is added for this state.
-                        bool foundUnitPos = GameLogic.getUnitWorldPosFromName(unitName, out tileWorldPos);
+                        bool foundUnitPos = GameLogic.getUnitWorldPosFromName(unitName, ref tileWorldPos);
                         if (foundUnitPos)
                         {
                             CameraMoveToOnTarget tCamMove = new CameraMoveToOnTarget(unitName, new Vector2(tileWorldPos.x, tileWorldPos.z));
@@ -377,7 +377,7 @@ public class TutorialModule
                         {
                             // If the unit cannot be found when loading, no arrow is added for this
                             // state.
-                            bool foundUnitPos = GameLogic.getUnitWorldPosFromName(disableQuotation, out unitPos);
+                            bool foundUnitPos = GameLogic.getUnitWorldPosFromName(disableQuotation, ref unitPos);
 
                             if (foundUnitPos)
                             {
@@ -418,7 +418,7 @@ public class TutorialModule
                         // to match the unit name exactly as written.
                         string disableQuotation = data.getString(m_fileName + ".display.focusTarget.onTarget");
                         Vector3 unitPos = new Vector3();
-                        bool foundUnitPos = GameLogic.getUnitWorldPosFromName(disableQuotation, out unitPos);
+                        bool foundUnitPos = GameLogic.getUnitWorldPosFromName(disableQuotation, ref unitPos);
                         if (foundUnitPos)
                         {
                             float phaseOffSet = 0;
@@ -984,7 +984,7 @@ public class TutorialModule
                 {
                     KeyboardInput cast = firstUnfinished as KeyboardInput;
                     bool result = cast.checkKey(unityKey);
-                    return (result ? Objective.OBJECTIVE_RESULT.DONE : Objective.OBJECTIVE_RESULT.WRONG_INPUT);
+                    return (result ? Objective.OBJECTIVE_RESULT.CLEARED : Objective.OBJECTIVE_RESULT.NOT_CLEARED);
                 }
 
                 return Objective.OBJECTIVE_RESULT.NOT_APPLICABLE;
@@ -993,7 +993,7 @@ public class TutorialModule
             else
             {
                 bool result = stateList[currentStateIndex].updateKeyboardInput(unityKey);
-                return (result ? Objective.OBJECTIVE_RESULT.DONE : Objective.OBJECTIVE_RESULT.WRONG_INPUT);
+                return (result ? Objective.OBJECTIVE_RESULT.CLEARED : Objective.OBJECTIVE_RESULT.NOT_CLEARED);
             }
         }
         else

@@ -216,10 +216,10 @@ public class TutorialScene : MonoBehaviour {
 	public void UpdateCameraPosition(Vector3 pos, float angle, float zoom, int player) {
 		if (player == netMan.playerId) return;
 		//Dont rotate cameras if it is your turn
-		if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.SPAWNING) {
+		if (GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING) {
 			if (GameWorld.currentSpawningPlayerId == netMan.playerId) return;
 		} else {
-			if (GameLogic.currentTurn == netMan.playerId) return;
+			if ((int)GameLogic.currentTurn == netMan.playerId) return;
 		}
 
 
@@ -334,7 +334,7 @@ public class TutorialScene : MonoBehaviour {
                 }
                 else if (tutorialModule.canInteractGame())
                 {
-                    if(GameLogic.currentState == GameLogic.GAME_STATE.IDLE || GameLogic.currentState == GameLogic.GAME_STATE.SPAWNING)
+                    if(GameLogic.currentState == GameLogic.GAME_STATE.IDLE || GameLogic.currentState == GameLogic.GAME_STATE.UNIT_PLACING)
                         {
                             pauseTutorial();
                         }
@@ -398,7 +398,7 @@ public class TutorialScene : MonoBehaviour {
 						}
 					}else {
 						//Client has to request turn from server
-						if(GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.SPAWNING)
+						if(GameLogic.getCurrentGameState() == GameLogic.GAME_STATE.UNIT_PLACING)
 						{
 							if (GameWorld.currentSpawningPlayerId != netMan.playerId) {
 								// Returning here ends the whole Update for this frame, so only the
@@ -407,7 +407,7 @@ public class TutorialScene : MonoBehaviour {
 								return;
 							}
 						} else {
-							if (GameLogic.currentTurn != netMan.playerId) {
+							if ((int)GameLogic.currentTurn != netMan.playerId) {
 								return;
 							}
 						}
@@ -503,7 +503,7 @@ public class TutorialScene : MonoBehaviour {
 
 					if (isNetworked) {
 						//Client has to request turn from server
-						if (GameLogic.getCurrentGameState () == GameLogic.GAME_STATE.SPAWNING) {
+						if (GameLogic.getCurrentGameState () == GameLogic.GAME_STATE.UNIT_PLACING) {
 							// This return leaves Update entirely, after the key handling above has
 							// already run, so the non-active player still sees key feedback but
 							// never requests the state change.
@@ -511,7 +511,7 @@ public class TutorialScene : MonoBehaviour {
 								return;
 							}
 						} else {
-							if (GameLogic.currentTurn != netMan.playerId) {
+							if ((int)GameLogic.currentTurn != netMan.playerId) {
 								return;
 							}
 						}
