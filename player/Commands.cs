@@ -51,9 +51,9 @@ namespace GamePlayer
 					case "frames": Frames(Number(arg)); break;
 					case "key": Hold(arg, 1); break;
 					case "hold": { string[] a = arg.Split(' '); Hold(a[0], Number(a.Length > 1 ? a[1] : "")); break; }
-					case "click": Click(arg, 0); break;
-					case "rclick": Click(arg, 1); break;
-					case "dclick": Click(arg, 0); Frames(1); Click(arg, 0); break;
+					case "click": Click(arg, 0, Rest); break;
+					case "rclick": Click(arg, 1, Rest); break;
+					case "dclick": Click(arg, 0, Rest); Click(arg, 0, 1); break;
 					case "hover": Hover(Target(arg)); Frames(1); break;
 					case "type": Type(arg); break;
 					case "scroll": Engine.Scroll = float.Parse(arg, CultureInfo.InvariantCulture); Frames(1); break;
@@ -120,10 +120,15 @@ namespace GamePlayer
 				if (mb is T handler && mb.enabled) Engine.Run(() => call(handler));
 		}
 
-		void Click(string name, int button)
+		// Frames the mouse rests over a world object before a press, as a hand takes it there first; presses of
+		// separate clicks are then far enough apart (0.2 s) not to make a double click.
+		const int Rest = 3;
+
+		void Click(string name, int button, int rest)
 		{
 			GameObject target = Target(name);
 			Hover(target);
+			if (!IsUI(target)) Frames(rest);
 			if (IsUI(target))
 			{
 				PointerEventData data = new PointerEventData { button = button == 0 ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right };
@@ -160,7 +165,7 @@ namespace GamePlayer
 			for (int i = 0; i <= max; i++)
 			{
 				if (log.Skip(start).Any(l => l.Contains(text)) || Texts().Any(t => t.text.Contains(text))) return;
-				if (i < max) Frames(1);
+				if (i < max) { Frames(1); System.Threading.Thread.Sleep(5); } // the other player's messages come in real time
 				if (Engine.QuitRequested) return;
 			}
 			throw new CommandException("'" + text + "' did not show within " + max + " frames");
@@ -176,11 +181,9 @@ namespace GamePlayer
 			Console.WriteLine("scene: " + Engine.CurrentScene);
 			foreach (Text t in Texts())
 				if (t.text.Length > 0) Console.WriteLine("  text " + t.name + ": " + t.text.Replace("\n", " / "));
-			foreach (GameObject g in Engine.SceneObjects.Where(g => g.activeInHierarchy))
-			{
-				Button b = g.GetComponent<Button>();
-				if (b != null) Console.WriteLine("  button " + g.name + (b.interactable ? "" : " (not interactable)"));
-			}
+			IEnumerable<string> buttons = Engine.SceneObjects.Where(g => g.activeInHierarchy && g.GetComponent<Button>() != null)
+				.Select(g => g.name + (g.GetComponent<Button>().interactable ? "" : " (not interactable)"));
+			Console.WriteLine("  buttons: " + string.Join(", ", buttons));
 		}
 	}
 

@@ -13,6 +13,12 @@ namespace GamePlayer
 		{
 			Engine.RegisterScene("Intro", Intro);
 			Engine.RegisterScene("Main Menu", MainMenu);
+			Engine.RegisterScene("NewLobby", NewLobby);
+			Engine.RegisterScene("GameLoad", GameLoad);
+			Engine.RegisterScene(GameSceneName(), GameScene);
+			Engine.RegisterScene("NetLobby", NetLobby);
+			Engine.RegisterScene("RoomSelection", RoomSelection);
+			Engine.RegisterScene("WaitingRoom", WaitingRoom);
 			Prefabs.RegisterAll();
 		}
 
@@ -37,7 +43,7 @@ namespace GamePlayer
 			throw new InvalidOperationException("GameLoad.StartGame loads no scene");
 		}
 
-		static GameObject Canvas(string name)
+		internal static GameObject Canvas(string name)
 		{
 			Add<UnityEngine.EventSystems.EventSystem>(Go("EventSystem"));
 			return Panel(name);
@@ -55,7 +61,7 @@ namespace GamePlayer
 		}
 
 		/// <summary>A menu button: the click sound, then the navigation.</summary>
-		static Button MenuButton(string name, GameObject parent, MainMenu menu, UnityEngine.Events.UnityAction onClick)
+		internal static Button MenuButton(string name, GameObject parent, MainMenu menu, UnityEngine.Events.UnityAction onClick)
 		{
 			Button b = Btn(name, parent, menu.PlaySfxOnButtonClick);
 			b.onClick.AddListener(onClick);

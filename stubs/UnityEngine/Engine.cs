@@ -134,7 +134,7 @@ namespace UnityEngine
 				if (!g.destroyed && g.transform.parent == null) DestroyTree(g);
 			Compact();
 			destroyQueue.Clear(); pendingAwake.Clear();
-			pendingLoad = null; CurrentScene = null; QuitRequested = false; PointerOverUI = false;
+			pendingLoad = null; CurrentScene = null; QuitRequested = false; PointerOverUI = false; ExceptionCount = 0;
 			Input.Clear();
 		}
 

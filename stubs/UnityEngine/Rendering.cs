@@ -81,7 +81,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>A plain top-down stand-in: the ray goes straight down through world x = p.x, z = p.y.</summary>
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, 1000f, p.y), Vector3.down); }
+		public Ray ScreenPointToRay(Vector3 p) { return new Ray(new Vector3(p.x, 250f, p.y), Vector3.down); }
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
