@@ -1584,9 +1584,9 @@ public static class GameLogic {
 			return;
 		}
 		
-		// A giver needs at least one relic. The receiver is refused only above 3, so one already
-		// holding 3 still accepts a fourth.
-		if (fromUnit.getRelicCount() <= 0 || toUnit.getRelicCount() > 3)
+		// A giver needs at least one relic, and a receiver already holding its maximum
+		// takes no more.
+		if (fromUnit.getRelicCount() <= 0 || toUnit.getRelicCount() >= toUnit.getMaxRelicCount())
 			return;
 		
 		// The relic moves together with one level: the giver loses a level and the receiver gains

@@ -60,10 +60,9 @@ public class RelicDetailMouseOverBehavior : MonoBehaviour, IPointerEnterHandler,
             detailText = detailText + "HP: <color=green>+ " + value.ToString() + "</color>\n";
         }
 
-        // This reads "movement", while RelicDetailTag reads "movementRange" for the same line.
-        if (AssetManager.unitData.hasKey(dataPath + "movement"))
+        if (AssetManager.unitData.hasKey(dataPath + "movementRange"))
         {
-            int value = AssetManager.unitData.getInt(dataPath + "movement");
+            int value = AssetManager.unitData.getInt(dataPath + "movementRange");
             detailText = detailText + "Movement: <color=green>+ " + value.ToString() + "</color>\n";
         }
 
@@ -110,9 +109,9 @@ public class RelicDetailMouseOverBehavior : MonoBehaviour, IPointerEnterHandler,
             detailText = detailText + "Attack Range: <color=red>+ " + value.ToString() + "</color>\n";
         }
 
-        if (AssetManager.unitData.hasKey(dataPath + "attackOverCover"))
+        if (AssetManager.unitData.hasKey(dataPath + "canAttackOverCover"))
         {
-            bool value = AssetManager.unitData.getBoolean(dataPath + "attackOverCover");
+            bool value = AssetManager.unitData.getBoolean(dataPath + "canAttackOverCover");
             if (value)
             {
                 detailText += "Attck Over Cover: <color=red> ENABLED</color>\n";

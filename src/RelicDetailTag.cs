@@ -149,9 +149,9 @@ public class RelicDetailTag : MonoBehaviour
             detailText = detailText + "Attack Range: <color=red>+ " + value.ToString() + "</color>\n";
         }
 
-        if (AssetManager.unitData.hasKey(dataPath + "attackOverCover"))
+        if (AssetManager.unitData.hasKey(dataPath + "canAttackOverCover"))
         {
-            bool value = AssetManager.unitData.getBoolean(dataPath + "attackOverCover");
+            bool value = AssetManager.unitData.getBoolean(dataPath + "canAttackOverCover");
             if (value)
             {
                 detailText += "Attck Over Cover: <color=red> ENABLED</color>\n";

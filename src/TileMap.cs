@@ -966,9 +966,8 @@ public class TileMap : MonoBehaviour {
     }
 
     /// <summary>
-    /// Averages the world x and y of the player's spawn slots. Because tiles are laid out in the xz
-    /// plane, y is the same for every tile of one tile set. With no slots, count is 0 and the
-    /// result is NaN.
+    /// Averages the world x and z of the player's spawn slots, the centre of the spawn area on the
+    /// xz plane. With no slots, count is 0 and the result is NaN.
     /// </summary>
     public static Vector2 calculateSpawnCenterPos(int playerID) {
         float mean_x = 0;
@@ -978,9 +977,9 @@ public class TileMap : MonoBehaviour {
         foreach (Dictionary<int, Tile> tileDict in map.Values) {
             foreach (Tile tile in tileDict.Values) {
                 if (tile.isSpawnSlot() && tile.getSpawnSlotPlayerID() == playerID) {
-                    Vector2 tilePos = tile.getWorldPos();
+                    Vector3 tilePos = tile.getWorldPos();
                     mean_x += tilePos.x;
-                    mean_y += tilePos.y;
+                    mean_y += tilePos.z;
                     count++;
                 }
             }

@@ -149,13 +149,13 @@ public static class UnitAttackAnimationManager{
 	}
 
 	/// <summary>
-	/// Each tile in range takes the next pooled fire starting from index 0, so the range must cover
-	/// no more than the pool size.
+	/// Each tile in range takes the next pooled fire after the last one used, so a second field does
+	/// not take the first one's sprites while the pool has room for both.
 	/// </summary>
 	public static void DisplayFire( Tile destTile, int range, int playerId){
 		List<Tile> tiles = TileMap.GetTilesInRange(destTile, range, true);
 
-		int i = 0;
+		int i = fireIndex;
 		foreach (Tile tile in tiles) {
 			Vector3 pos = tile.getWorldPos ();
 			// Fire adds damage 2 for a duration of 1 in the tile's terms, whereas poison gas uses
@@ -178,7 +178,7 @@ public static class UnitAttackAnimationManager{
 			fires[i].GetComponent<SpriteRenderer> ().enabled = !topViewMode;
 			firesTopViewIcon[i].GetComponent<SpriteRenderer> ().enabled = topViewMode;
 
-			i++;
+			i = (i + 1) % fires.Count;
 
 			//If index of bomb meet array size, count it over start at 0
 			fireIndex++;
@@ -195,7 +195,7 @@ public static class UnitAttackAnimationManager{
 	public static void DisplayPoisonGas( Tile destTile, int range, int playerId){
 		List<Tile> tiles = TileMap.GetTilesInRange(destTile, range, true);
 		
-		int i = 0;
+		int i = fireIndex;
 		foreach (Tile tile in tiles) {
 			Vector3 pos = tile.getWorldPos ();
 			tile.addDamage(1, 3, fires[i], firesTopViewIcon[i], playerId);
@@ -216,7 +216,7 @@ public static class UnitAttackAnimationManager{
 			fires[i].GetComponent<SpriteRenderer> ().enabled = !topViewMode;
 			firesTopViewIcon[i].GetComponent<SpriteRenderer> ().enabled = topViewMode;
 			
-			i++;
+			i = (i + 1) % fires.Count;
 			
 			//If index of bomb meet array size, count it over start at 0
 			fireIndex++;
