@@ -18,7 +18,7 @@ namespace GamePlayer
 		static readonly Vector3 OffBoard = new Vector3(-100000f, -100000f, 0f);
 		readonly List<string> log = new List<string>();
 		GameObject hovered;
-		int errors;
+		int errors, previousStart, commandStart;
 
 		public bool Failed { get { return errors > 0 || Engine.ExceptionCount > 0; } }
 		public bool Quit { get { return Engine.QuitRequested; } }
@@ -42,6 +42,8 @@ namespace GamePlayer
 			line = line.Trim();
 			if (line.Length == 0) return;
 			Console.WriteLine("> " + line);
+			previousStart = commandStart;
+			commandStart = log.Count;
 			string[] parts = line.Split(new[] { ' ' }, 2);
 			string arg = parts.Length > 1 ? parts[1].Trim() : "";
 			try
@@ -161,7 +163,8 @@ namespace GamePlayer
 			int space = arg.LastIndexOf(' ');
 			if (space < 0) throw new CommandException("until needs a text and a number of frames");
 			string text = arg.Substring(0, space).Trim();
-			int max = Number(arg.Substring(space + 1)), start = log.Count;
+			// What the command before this one logged counts too: it may have shown the text already.
+			int max = Number(arg.Substring(space + 1)), start = previousStart;
 			for (int i = 0; i <= max; i++)
 			{
 				if (log.Skip(start).Any(l => l.Contains(text)) || Texts().Any(t => t.text.Contains(text))) return;

@@ -242,6 +242,7 @@ public static class GameLogic {
 		playerOneFactionName = playerOneFaction;
 		playerTwoFactionName = playerTwoFaction;
 		relicCheckTurns = 2;
+		hoveringUnit = null;
 		
 		// Initializing SoundManager
 		GameObject soundMan = GameObject.Find("SoundManager");

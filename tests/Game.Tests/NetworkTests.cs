@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using GamePlayer;
 using UnityEngine;
@@ -32,7 +33,7 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
-	public void AChatLineRelayedByTheHostReachesEveryClient()
+	public void AChatLineRelayedByTheHostReachesEveryClientAndLeavingEndsTheMatch()
 	{
 		Host("Ann", string.Empty);
 		MatchDesc match = ListMatches().Single();
@@ -88,6 +89,65 @@ public class NetworkTests : IDisposable
 		Assert.False(play.Failed);
 	}
 
+	[Fact]
+	public void TheOtherPlayersFactionSpawnMoveAndEndTurnChangeTheHostsGame()
+	{
+		// A unit hovered in an earlier test's game is still GameLogic's hovered unit; a new game does not forget it.
+		typeof(GameLogic).GetField("hoveringUnit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Host("Ann", string.Empty);
+		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
+		bob.client.Send(MessageTypes.ServerMsgType.Joined, new NetworkSystem.StringMessage("Bob"));
+		Until(() => Text("ChatText").Contains("[Bob] Has Connected!"));
+
+		// The host starts a normal game: both load the coin toss. The toss goes to the other player (id 1).
+		play.Execute("click StartGameButton");
+		Until(() => Engine.CurrentScene == "GameLoad" && bob.Got(MessageTypes.ClientMsgType.StartLoad).Contains("NORMAL"));
+		play.Frames(1);
+		CoinFlipBehavior.tossResult = 1;
+		play.Execute("click Coin");
+		Until(() => Text("CoinTossLabel").Contains("Player 2 goes first") && bob.Got(MessageTypes.ClientMsgType.Flip).Contains("1"));
+		play.Execute("key Space");
+		bob.client.Send(MessageTypes.ServerMsgType.Ready, new NetworkSystem.IntegerMessage(1));
+		Until(() => Text("SelectInstructionLabel") == "Opponent is Selecting a Faction");
+
+		// Faction: the other player's pick shows on the host, whose turn it then is.
+		bob.client.Send(MessageTypes.ServerMsgType.Faction, new NetworkSystem.StringMessage("1Manufactory"));
+		Until(() => !Commands.Find("Manufactory").GetComponent<Button>().interactable && Text("SelectInstructionLabel") == "Select a Faction");
+		play.Execute("click Knowledge Cabal");
+		play.Execute("click KnowledgeCabalSelectButton");
+		Until(() => Commands.Find("StartGameButton") != null && bob.Got(MessageTypes.ClientMsgType.Faction).Count == 2);
+		play.Execute("click StartGameButton");
+		Until(() => Engine.CurrentScene == Scenes.GameSceneName() && bob.Got(MessageTypes.ClientMsgType.StartGame).Count == 1);
+		play.Frames(2);
+		Assert.Equal("Manufactory", GameLogic.playerSlots[1].factionName);
+
+		// Spawn: player 1 deploys first, on its slots of row 7, then confirms; then the host deploys on row 0.
+		foreach (int x in new[] { 2, 3, 4 }) bob.client.Send(MessageTypes.ServerMsgType.UnitSpawn, Gunner(x, 7));
+		Until(() => new[] { 2, 3, 4 }.All(x => TileMap.GetTileAt(x, 7).isUnitStanding()));
+		bob.client.Send(MessageTypes.ServerMsgType.ConfirmSpawn, new NetworkSystem.StringMessage(""));
+		Until(() => bob.Got(MessageTypes.ClientMsgType.ConfirmSpawn).Count == 1);
+		play.Frames(2);
+		foreach (int x in new[] { 2, 3, 4 }) Manager().MessageServer(Gunner(x, 0));
+		Manager().MessageServer("", MessageTypes.ServerMsgType.ConfirmSpawn);
+		Until(() => GameLogic.gameStarted);
+		Assert.Equal(GameLogic.GAME_TURN.PLAYER_TWO_TURN, GameLogic.currentTurn);
+
+		// Move: the other player's unit walks on the host's board.
+		bob.client.Send(MessageTypes.ServerMsgType.UnitMove, new UnitActionMessage { unitPos = new Vector2(3, 7), tilePos = new Vector2(3, 6) });
+		Until(() => TileMap.GetTileAt(3, 6).isUnitStanding() && !TileMap.GetTileAt(3, 7).isUnitStanding());
+
+		// End turn: the turn passes to the host.
+		bob.client.Send(MessageTypes.ServerMsgType.EndTurn, new NetworkSystem.StringMessage(""));
+		Until(() => GameLogic.currentTurn == GameLogic.GAME_TURN.PLAYER_ONE_TURN);
+		Assert.False(play.Failed);
+	}
+
+	static SpawnUnitMessage Gunner(int x, int z)
+	{
+		// What a spawn button sends for a gunner with no typed name.
+		return new SpawnUnitMessage { unitName = "", unitType = "Gunner", heroPassive = -1, heroName = "", tilePos = new Vector2(x, z), spawningUnitText = "gunner" };
+	}
+
 	// ---- the host: the player's scenes and the game's NetManager ----
 
 	/// <summary>Names the player in the net lobby, then hosts ClubNight as the lobby's play button does, and waits in the waiting room.</summary>
@@ -103,7 +163,7 @@ public class NetworkTests : IDisposable
 		GameLoad.mapName = "ClubNight";
 		GameLoad.modeName = "3v3Mode";
 		Manager().OnHostClick("k", password);
-		Until(() => Engine.CurrentScene == "WaitingRoom" && Text("ChatText").Contains("[" + name + "] Has Connected"));
+		Until(() => Engine.CurrentScene == "WaitingRoom" && Text("MapNameLabel") == GameLoad.mapName);
 		Assert.True(Manager().IsServer());
 		Assert.Equal(0, Manager().playerId);
 	}
@@ -114,7 +174,12 @@ public class NetworkTests : IDisposable
 		return g == null ? null : g.GetComponent<NetManager>();
 	}
 
-	static string Text(string name) { return Commands.Find(name).GetComponent<Text>().text; }
+	/// <summary>The text of the active label NAME, empty while it is not shown.</summary>
+	static string Text(string name)
+	{
+		GameObject g = Commands.Find(name);
+		return g == null ? string.Empty : g.GetComponent<Text>().text;
+	}
 
 	/// <summary>Runs frames (in real time, for the other side's messages) until the condition holds.</summary>
 	void Until(Func<bool> done, int frames = 200)
@@ -168,7 +233,7 @@ public class NetworkTests : IDisposable
 			client.RegisterHandler(MsgType.Connect, msg => connected = true);
 			client.RegisterHandler(MsgType.Disconnect, msg => disconnected = true);
 			foreach (short id in new[] { MessageTypes.ClientMsgType.Chat, MessageTypes.ClientMsgType.StartLoad, MessageTypes.ClientMsgType.Joined,
-				MessageTypes.ClientMsgType.Left, MessageTypes.ClientMsgType.GameData, MessageTypes.ClientMsgType.Faction,
+				MessageTypes.ClientMsgType.GameData, MessageTypes.ClientMsgType.Faction,
 				MessageTypes.ClientMsgType.StartGame, MessageTypes.ClientMsgType.ConfirmSpawn, MessageTypes.ClientMsgType.EndTurn })
 			{
 				short type = id;
@@ -178,6 +243,12 @@ public class NetworkTests : IDisposable
 			{
 				short type = id;
 				client.RegisterHandler(type, msg => Got(type).Add(msg.ReadMessage<NetworkSystem.IntegerMessage>().value.ToString()));
+			}
+			// Game messages with their own classes, or no payload: counted only.
+			foreach (short id in new[] { MessageTypes.ClientMsgType.SelectStart, MessageTypes.ClientMsgType.UnitSpawn, MessageTypes.ClientMsgType.UnitMove })
+			{
+				short type = id;
+				client.RegisterHandler(type, msg => Got(type).Add(""));
 			}
 		}
 

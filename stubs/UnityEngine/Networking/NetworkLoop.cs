@@ -14,11 +14,11 @@ namespace UnityEngine.Networking
 
 		internal static void Post(Action action) { queue.Enqueue(action); }
 
-		// Runs what was queued before this frame; what the handlers queue now waits for the next frame.
+		// Runs what is queued, including what the handlers queue on the way: the host's own client gets the
+		// server's answers in the same update, as Unity's local client does.
 		static void Run()
 		{
-			int count = queue.Count;
-			for (int i = 0; i < count && queue.TryDequeue(out Action action); i++)
+			while (queue.TryDequeue(out Action action))
 				Engine.Run(action);
 		}
 	}
