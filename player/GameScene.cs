@@ -21,6 +21,9 @@ namespace GamePlayer
 			Add<TileMap>(Go("TileMap"));
 			GameObject hud = Canvas("HUDCanvas");
 			MainMenuNavigation nav = Add<MainMenuNavigation>(Go("Navigation"));
+			// The tutorial updates before the world: an Escape that cancels a move must not also pause the lesson.
+			GameObject tutorial = Go("Tutorial");
+			TutorialScene t = Add<TutorialScene>(tutorial);
 
 			GameObject world = Go("World");
 			GameWorld w = Add<GameWorld>(world);
@@ -71,8 +74,6 @@ namespace GamePlayer
 
 			UnitDetailPanel(w, hud);
 
-			GameObject tutorial = Go("Tutorial");
-			TutorialScene t = Add<TutorialScene>(tutorial);
 			w.tutorialSceneObj = tutorial;
 			TutorialUi(t, w, hud);
 		}

@@ -1679,6 +1679,8 @@ public static class GameLogic {
 	public static void attackUnitWithEnemy(string receiverName) {
 		Vector2 targetPos = playerSlots[0].getUnitByName(receiverName).getStandingTile().getMapPos();
 		currentTile = TileMap.GetTileAt((int)targetPos.x, (int)targetPos.y);
+		// Marked again: the hover of the frames since selectEnemyAttackAction has cleared it.
+		highlightAttackingDestination(currentTile);
 		onAITileClickToAttack();
 	}
 	

@@ -202,6 +202,46 @@ public class GameWorld : MonoBehaviour
         initNetworkingUI();
     }
 
+    /// <summary>
+    /// Called by TutorialScene when it has loaded a lesson again (retry, replay or the next lesson):
+    /// the lesson's new players get their labels and panels, the stats cards and relic spots of the
+    /// players before them go, and the spawn phase starts over on the lesson's map.
+    /// </summary>
+    public void OnTutorialReloaded()
+    {
+        GameLogic.setPlayerUI(playerOneLabel, playerTwoLabel,
+                      playerOneLabelBg, playerTwoLabelBg,
+                      playerOneRelics, playerTwoRelics,
+                      playerOneStatsPanel, playerTwoStatsPanel);
+        foreach (GameObject holder in new GameObject[] { playerOneStatsPanel, playerTwoStatsPanel, playerOneRelics, playerTwoRelics, relicScoreboard.scoreboard })
+        {
+            foreach (Transform child in holder.transform)
+            {
+                if (child.name.Contains("Clone"))
+                {
+                    Destroy(child.gameObject);
+                }
+            }
+        }
+
+        spawnConfirmCount = 0;
+        playerOneTotalUnitSpawned = 0;
+        playerTwoTotalUnitSpawned = 0;
+        spawnConfirmButton.gameObject.SetActive(true);
+        spawnConfirmButton.interactable = false;
+        heroSpawned = false;
+        HeroSpawnButton.GetComponent<Button>().interactable = true;
+        HeroSpawnButton.GetComponent<UnitSelectButtonBehavior>().clickable = true;
+        statsAreInitialized = false;
+        prevHoverUnit = null;
+        prevHoverCover = null;
+        clickingSpawnTile = null;
+
+        initLight();
+        currentSpawningPlayerId = (int)GameLogic.currentTurn;
+        TileMap.toggleHighlightSpawnSlot(currentSpawningPlayerId, true);
+    }
+
     private void initNetworkingUI()
     {
         // Online, the client that is not spawning first has no confirm button until its own

@@ -677,10 +677,10 @@ public class TutorialModule
                     string[] xzPos = realStr.Split(',');
                     int xPos = int.Parse(xzPos[0]);
                     int zPos = int.Parse(xzPos[1]);
-                    int hp = data.getInt(m_fileName + ".mapModification.breakableCover." + tileKey + ".hp");
+                    int hp = data.getInt(bCoverKey + "." + tileKey + ".hp");
 
-                    // This runs inside the per-state loop, so it runs once for each state that is
-                    // loaded.
+                    // This runs inside the per-state loop, so the file's values are set again for
+                    // each state that is loaded.
                     TileMap.modifyBreakableCover(xPos, zPos, hp);
                 }
             }

@@ -197,14 +197,22 @@ public class TutorialScene : MonoBehaviour {
         // With unitSpawn set, players start empty and place units during a spawn phase; otherwise
         // each side's units are read straight from the lesson data.
         needUnitSpawn =  tutorialData.getBoolean(tutorialFileName + ".unitSpawn");
+        GameLogic.initGameMode();
 		if (needUnitSpawn) {
 			initJustPlayers();
+			GameLogic.initMap(mapName, true);
 		} else {
+			// The map comes first here, as the units are placed on its tiles; such a map has no
+			// spawn slots, which would need the players.
+			GameLogic.initMap(mapName, true);
 			initPlayerAndEnemyWithUnits();
         }
 
-        GameLogic.initGameMode();
-        GameLogic.initMap(mapName, true);
+        // A lesson loaded again has new players: the world sets their UI up again (the first load
+        // is followed by GameWorld's own set-up).
+        if (hasNextTutorial) {
+            GameObject.Find("World").GetComponent<GameWorld>().OnTutorialReloaded();
+        }
     }
 
 	public void UpdateMousePosition(float x, float y, int player) {
@@ -248,8 +256,10 @@ public class TutorialScene : MonoBehaviour {
         SoundManager.playMiscSFX("ButtonClickSFX");
         GameLogic.startGameLogic(needUnitSpawn);
 		tutorialStarted = true;
+		// Shows each side's stats panel with a card per unit; units placed by the lesson file need
+		// theirs here (placed units get them when their squad is confirmed).
 		foreach(Player p in GameLogic.playerSlots){
-			p.statsObject.SetActive(true);
+			p.populateStatsPanel();
 		}
 
 		p1Label.SetActive(false);
@@ -287,9 +297,12 @@ public class TutorialScene : MonoBehaviour {
             GameLogic.initAttackUIs();
 
             UnitDetailPanel.SetActive(true);
+            TutorialKeyInputPanel.SetActive(true);
+            TutorialKeyInputLabel.SetActive(true);
+            TurnEndButton.SetActive(true);
 			// The module is built on the first Update rather than in Load, with the unit detail
-			// panel briefly active, so anything it looks up under that panel can be found while it
-			// is enabled; the panel is hidden again right after.
+			// panel and the objects hidden below briefly active, so anything it looks up on or under
+			// them can be found, also when a lesson is loaded again; they are hidden right after.
 			tutorialModule = new TutorialModule(tutorialFileName, ref tutorialData);
             UnitDetailPanel.SetActive(false);
 
@@ -754,8 +767,8 @@ public class TutorialScene : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Start is empty, so retry resets the camera, players and dialog without reloading the lesson
-	/// data.
+	/// Retry resets the camera, players and dialog and loads the current lesson again; Load takes it
+	/// as the next one. Replay does the same from the end panel.
 	/// </summary>
 	public void OnRetryTutorial()
 	{
@@ -765,7 +778,8 @@ public class TutorialScene : MonoBehaviour {
 		GameLogic.deletePlayers();
 		dialogBox.GetComponent<DialogTextBehavior> ().clearDialogBox ();
 		dialogBox.GetComponent<DialogTextBehavior> ().reset ();
-		Start ();
+		nextTutorialName = tutorialFileName;
+		Load (true);
 		loadingPanel.SetActive (true);
         loadingLabel.text = "Loading...";
     }
@@ -827,7 +841,8 @@ public class TutorialScene : MonoBehaviour {
         dialogBox.SetActive(true);
         dialogBox.GetComponent<DialogTextBehavior>().clearDialogBox();
         dialogBox.GetComponent<DialogTextBehavior>().reset();
-        Start();
+        nextTutorialName = tutorialFileName;
+        Load(true);
         loadingPanel.SetActive(true);
         loadingLabel.text = "Loading...";
     }
