@@ -1591,11 +1591,13 @@ public static class GameLogic {
 			return;
 		
 		// The relic moves together with one level: the giver loses a level and the receiver gains
-		// one. The giver is then marked as having traded and acted, and is deactivated.
+		// one, and the receiver's player holds it on the board again, as on a pick-up. The giver is
+		// then marked as having traded and acted, and is deactivated.
 		Relic relic = fromUnit.removeRelic();
 		toUnit.addRelic(relic);
 		fromUnit.levelDown(1);
 		toUnit.levelUp(1);
+		GameWorld.UpdateRelicScoreboard(playerSlots[toUnit.getPlayerID()], 1);
 		fromUnit.markAsRelicTraded();
 		fromUnit.markAsActionPerformed();
 		fromUnit.deactivateUnit();
