@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		public const float FrameTime = 0.05f;
 		public static float time { get; private set; }
-		public static int frameCount { get; private set; }
 		public static string CurrentScene { get; private set; }
 		public static bool QuitRequested { get; internal set; }
 		public static int ExceptionCount { get; private set; }
@@ -46,7 +45,6 @@ namespace UnityEngine
 		// ---- scenes and frames ----
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		internal static void RequestLoad(string name)
 		{
@@ -89,7 +87,6 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
-			frameCount++;
 			time += FrameTime;
 			Run(() => FrameStarted?.Invoke());
 			List<MonoBehaviour> list = new List<MonoBehaviour>();

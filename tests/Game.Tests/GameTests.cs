@@ -351,14 +351,14 @@ public class GameTests
 		Assert.True(hitter.getTopViewAsset().activeSelf);
 		Assert.False(relic.getRelicAsset().activeSelf);
 		Vector3 fromTarget = camera.transform.position - target.position;
-		Assert.True(new Vector2(fromTarget.x, fromTarget.z).magnitude < 0.1f);
+		Assert.True(Vector2.Distance(new Vector2(fromTarget.x, fromTarget.z), new Vector2(0, 0)) < 0.1f);
 		play.Execute("key R");
 		Assert.False(MainCameraController.isTopViewMode());
 		Assert.True(hitter.getAsset().activeSelf);
 		Assert.False(hitter.getTopViewAsset().activeSelf);
 		Assert.True(relic.getRelicAsset().activeSelf);
 		fromTarget = camera.transform.position - target.position;
-		Assert.True(new Vector2(fromTarget.x, fromTarget.z).magnitude > 10f);
+		Assert.True(Vector2.Distance(new Vector2(fromTarget.x, fromTarget.z), new Vector2(0, 0)) > 10f);
 		Assert.False(play.Failed);
 	}
 
