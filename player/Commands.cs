@@ -17,6 +17,9 @@ namespace GamePlayer
 		// Where the mouse rests while the pointer is on the UI: no world object lies under it.
 		static readonly Vector3 OffBoard = new Vector3(-100000f, -100000f, 0f);
 		readonly List<string> log = new List<string>();
+		static Commands current;
+		// UI events for the next frame: they run after its Start calls and before Update, as Unity's event system does.
+		static Action pending;
 		GameObject hovered;
 		int errors, previousStart, commandStart;
 
@@ -28,8 +31,13 @@ namespace GamePlayer
 		public static Commands Start(string scene = "Intro")
 		{
 			Engine.Reset();
-			Commands commands = new Commands();
-			Engine.Logged += commands.log.Add;
+			if (current == null)
+			{
+				Engine.Logged += line => current.log.Add(line);
+				Engine.StartsDone += () => { Action ui = pending; pending = null; ui?.Invoke(); };
+			}
+			Commands commands = current = new Commands();
+			pending = null;
 			Scenes.RegisterAll();
 			Engine.LoadScene(scene);
 			return commands;
@@ -108,12 +116,12 @@ namespace GamePlayer
 
 		void Hover(GameObject target)
 		{
-			if (hovered != null && hovered != target) Pointer<IPointerExitHandler>(hovered, h => h.OnPointerExit(new PointerEventData()));
-			bool entering = hovered != target;
+			GameObject previous = hovered;
 			hovered = IsUI(target) ? target : null;
 			Engine.PointerOverUI = hovered != null;
 			Engine.MousePosition = hovered != null ? OffBoard : new Vector3(target.transform.position.x, target.transform.position.z, 0);
-			if (entering && hovered != null) Pointer<IPointerEnterHandler>(hovered, h => h.OnPointerEnter(new PointerEventData()));
+			if (previous != null && previous != target) pending += () => Pointer<IPointerExitHandler>(previous, h => h.OnPointerExit(new PointerEventData()));
+			if (previous != target && hovered != null) pending += () => Pointer<IPointerEnterHandler>(target, h => h.OnPointerEnter(new PointerEventData()));
 		}
 
 		static void Pointer<T>(GameObject g, Action<T> call)
@@ -131,7 +139,7 @@ namespace GamePlayer
 			GameObject target = Target(name);
 			Hover(target);
 			if (!IsUI(target)) Frames(rest);
-			if (IsUI(target))
+			if (IsUI(target)) pending += () =>
 			{
 				PointerEventData data = new PointerEventData { button = button == 0 ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right };
 				Pointer<IPointerClickHandler>(target, h => h.OnPointerClick(data));
@@ -141,7 +149,7 @@ namespace GamePlayer
 					if (b.interactable && b.enabled) Engine.Run(b.onClick.Invoke);
 					else Console.WriteLine("(" + target.name + " is not interactable)");
 				}
-			}
+			};
 			KeyCode mouse = KeyCode.Mouse0 + button;
 			Engine.SetKey(mouse, true);
 			Frames(1);
@@ -153,8 +161,7 @@ namespace GamePlayer
 			string[] a = arg.Split(new[] { ' ' }, 2);
 			InputField field = Target(a[0]).GetComponent<InputField>();
 			if (field == null) throw new CommandException("'" + a[0] + "' has no InputField");
-			field.text = a.Length > 1 ? a[1] : "";
-			Engine.Run(() => field.onValueChanged.Invoke(field.text));
+			pending += () => Engine.Run(() => { field.text = a.Length > 1 ? a[1] : ""; field.onValueChanged.Invoke(field.text); });
 			Frames(1);
 		}
 

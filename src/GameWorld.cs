@@ -1297,6 +1297,7 @@ public class GameWorld : MonoBehaviour
         }
         else if (notRelicCheckPlayersTurn == false)
         {
+            relicCheckAlert.SetActive(false);
             DisplayWinnerSplash((int)whosTurnIsIt());
             endGame();
         }

@@ -22,8 +22,10 @@ namespace UnityEngine
 		public static bool Echo = true;
 		/// <summary>Every log line (Debug.Log, warnings, errors, sounds, exceptions).</summary>
 		public static event Action<string> Logged;
-		/// <summary>Raised on the main thread at the start of every frame, before Start and Update.</summary>
-		public static event Action FrameStarted;
+		/// <summary>Raised in every frame after the Start calls, before Update: where Unity's event system handles UI input.</summary>
+		public static event Action StartsDone;
+		/// <summary>Raised in every frame after the Update calls, before the end of the frame: where networking handles its messages.</summary>
+		public static event Action UpdatesDone;
 		public static bool PointerOverUI;
 
 		static readonly List<GameObject> objects = new List<GameObject>();
@@ -88,15 +90,16 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			time += FrameTime;
-			Run(() => FrameStarted?.Invoke());
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject g in objects)
 				foreach (Component c in g.components)
 					if (c is MonoBehaviour mb) list.Add(mb);
 			foreach (MonoBehaviour mb in list)
 				if (Live(mb) && !mb.started) { mb.started = true; Call(mb, "Start"); }
+			Run(() => StartsDone?.Invoke());
 			foreach (MonoBehaviour mb in list)
 				if (Live(mb) && mb.started) Call(mb, "Update");
+			Run(() => UpdatesDone?.Invoke());
 			EndOfFrame();
 			Input.NextFrame();
 		}

@@ -275,6 +275,7 @@ public class GameTests
 		Assert.False(Shown("WinnerPanel"));
 		play.Execute("click EndTurnButton");
 		Assert.Equal("Player 1 wins!", Commands.Find("WinnerLabel").GetComponent<Text>().text);
+		Assert.False(Shown("RelicCheckAlert"));
 		Assert.Equal(GameLogic.GAME_STATE.OVER, GameLogic.currentState);
 		Assert.False(Shown("EndTurnButton"));
 		play.Execute("click WinnerHomeButton");

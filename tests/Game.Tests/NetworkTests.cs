@@ -142,6 +142,38 @@ public class NetworkTests : IDisposable
 		Assert.False(play.Failed);
 	}
 
+	[Fact]
+	public void TheOtherPlayersRelicTradeAndAttackChangeTheHostsGame()
+	{
+		Host("Ann", string.Empty);
+		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
+
+		// A game on ClubNight that the other player (id 1) begins, as the load screen's start sets it up.
+		GameLogic.init1V1Setting(2, 1, "Manufactory", "KnowledgeCabal", "ClubNight", "3v3Mode");
+		Engine.LoadScene(Scenes.GameSceneName());
+		play.Frames(2);
+		foreach (int x in new[] { 2, 3, 4 }) bob.client.Send(MessageTypes.ServerMsgType.UnitSpawn, Gunner(x, 7));
+		bob.client.Send(MessageTypes.ServerMsgType.ConfirmSpawn, new NetworkSystem.StringMessage(""));
+		Until(() => bob.Got(MessageTypes.ClientMsgType.ConfirmSpawn).Count == 1);
+		play.Frames(2);
+		foreach (int x in new[] { 2, 3, 4 }) Manager().MessageServer(Gunner(x, 0));
+		Manager().MessageServer("", MessageTypes.ServerMsgType.ConfirmSpawn);
+		Until(() => GameLogic.gameStarted);
+
+		// The other player's gunner takes the relic on (3,4), then gives it to the gunner on (2,7).
+		bob.client.Send(MessageTypes.ServerMsgType.UnitMove, new UnitActionMessage { unitPos = new Vector2(3, 7), tilePos = new Vector2(3, 4) });
+		Until(() => TileMap.GetTileAt(3, 4).isUnitStanding() && TileMap.GetTileAt(3, 4).getUnit().getRelicCount() == 1);
+		bob.client.Send(MessageTypes.ServerMsgType.UnitRelic, new UnitActionMessage { unitPos = new Vector2(3, 4), tilePos = new Vector2(2, 7) });
+		Until(() => TileMap.GetTileAt(2, 7).getUnit().getRelicCount() == 1 && bob.Got(MessageTypes.ClientMsgType.UnitRelic).Count == 1);
+		Assert.Equal(0, TileMap.GetTileAt(3, 4).getUnit().getRelicCount());
+
+		// Its gunner on (3,4) shoots the host's gunner on (3,0).
+		int hp = TileMap.GetTileAt(3, 0).getUnit().getHP();
+		bob.client.Send(MessageTypes.ServerMsgType.UnitAttack, new UnitActionMessage { unitPos = new Vector2(3, 4), tilePos = new Vector2(3, 0) });
+		Until(() => TileMap.GetTileAt(3, 0).getUnit().getHP() < hp && bob.Got(MessageTypes.ClientMsgType.UnitAttack).Count == 1);
+		Assert.False(play.Failed);
+	}
+
 	static SpawnUnitMessage Gunner(int x, int z)
 	{
 		// What a spawn button sends for a gunner with no typed name.
@@ -245,7 +277,8 @@ public class NetworkTests : IDisposable
 				client.RegisterHandler(type, msg => Got(type).Add(msg.ReadMessage<NetworkSystem.IntegerMessage>().value.ToString()));
 			}
 			// Game messages with their own classes, or no payload: counted only.
-			foreach (short id in new[] { MessageTypes.ClientMsgType.SelectStart, MessageTypes.ClientMsgType.UnitSpawn, MessageTypes.ClientMsgType.UnitMove })
+			foreach (short id in new[] { MessageTypes.ClientMsgType.SelectStart, MessageTypes.ClientMsgType.UnitSpawn, MessageTypes.ClientMsgType.UnitMove,
+				MessageTypes.ClientMsgType.UnitAttack, MessageTypes.ClientMsgType.UnitRelic })
 			{
 				short type = id;
 				client.RegisterHandler(type, msg => Got(type).Add(""));

@@ -1,6 +1,6 @@
 // Stand-in for Unity's networking (UNet), not Unity itself: the main-thread side of the transport.
 // Background threads (socket readers, the listener) and the in-process host pair queue their work here;
-// it runs on the main thread at the start of the next frame, as UNet handles messages in its update.
+// it runs on the main thread after the Update calls of the next frame, as UNet handles messages after the scripts' updates.
 using System;
 using System.Collections.Concurrent;
 
@@ -10,7 +10,7 @@ namespace UnityEngine.Networking
 	{
 		static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
 
-		static NetworkLoop() { Engine.FrameStarted += Run; }
+		static NetworkLoop() { Engine.UpdatesDone += Run; }
 
 		internal static void Post(Action action) { queue.Enqueue(action); }
 
