@@ -83,12 +83,11 @@ namespace GamePlayer
 			GameObject g = Panel(name, hud);
 			PlayerStatsPanel p = Add<PlayerStatsPanel>(g);
 			p.MainPanel = g.GetComponent<Image>();
-			p.ContentPanel = Panel("Content", g).GetComponent<Image>();
+			p.ContentPanel = Img("Content", g);
 			g.SetActive(false);
 			return g;
 		}
 
-		static Image Img(string name, GameObject parent) { return Panel(name, parent).GetComponent<Image>(); }
 
 		/// <summary>The pause/info screen: unit reference cards (headshots, default stats) and the mechanics panel.</summary>
 		static GameObject PauseScreen(GameObject hud, out GameObject unitInfo, out GameObject mechanics)

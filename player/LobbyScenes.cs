@@ -102,19 +102,19 @@ namespace GamePlayer
 			GameObject[] details = new GameObject[LoadFactions.Length];
 			for (int i = 0; i < LoadFactions.Length; i++)
 			{
-				Button faction = LoadButton(LoadFactions[i], load.FactionPanel, load, null);
+				Button faction = SoundButton(LoadFactions[i], load.FactionPanel, load.PlayButtonClickSFX);
 				faction.onClick.AddListener(() => load.OnFactionImageClick(faction));
 				string key = LoadFactions[i].Replace(" ", string.Empty);
 				details[i] = Panel(key + "Panel", load.FactionPanel, false);
 				Label(key + "Title", details[i], LoadFactions[i]);
-				LoadButton(key + "SelectButton", details[i], load, load.OnFactionSelectButtonClick);
-				LoadButton(key + "CloseButton", details[i], load, load.OnCloseFactionDetailPanel);
+				SoundButton(key + "SelectButton", details[i], load.PlayButtonClickSFX, load.OnFactionSelectButtonClick);
+				SoundButton(key + "CloseButton", details[i], load.PlayButtonClickSFX, load.OnCloseFactionDetailPanel);
 			}
 			load.ConsumerCollectivePanel = details[0];
 			load.InfluenceSyndicatePanel = details[1];
 			load.KnowledgeCabalPanel = details[2];
 			load.ManufactoryPanel = details[3];
-			load.StartGameButton = LoadHidden(LoadButton("StartGameButton", load.FactionPanel, load, load.OnStartGameButtonClick).gameObject);
+			load.StartGameButton = LoadHidden(SoundButton("StartGameButton", load.FactionPanel, load.PlayButtonClickSFX, load.OnStartGameButtonClick).gameObject);
 
 			GameObject camera = Go("Main Camera");
 			Add<Camera>(camera);
@@ -123,14 +123,6 @@ namespace GamePlayer
 			coin.transform.localPosition = new Vector3(0f, 0f, 10f);
 			Add<BoxCollider>(coin);
 			Add<CoinFlipBehavior>(coin).resultLabel = load.coinTossLabel;
-		}
-
-		/// <summary>A load-screen button: the click sound, then its handler.</summary>
-		static Button LoadButton(string name, GameObject parent, GameLoad load, UnityAction onClick)
-		{
-			Button b = Btn(name, parent, load.PlayButtonClickSFX);
-			if (onClick != null) b.onClick.AddListener(onClick);
-			return b;
 		}
 
 		static GameObject LoadHidden(GameObject g)

@@ -55,7 +55,7 @@ namespace GamePlayer
 			GameObject info = Panel("WaitingRoom", canvas);
 			NetworkWaitingRoom room = Add<NetworkWaitingRoom>(info);
 			room.MapNameLabel = Label("MapNameLabel", info);
-			room.MapScreenshot = Panel("MapScreenshot", info).GetComponent<Image>();
+			room.MapScreenshot = Img("MapScreenshot", info);
 			room.UnitCount = Label("UnitCount", info);
 			room.RelicAmountLabel = Label("RelicAmountLabel", info);
 			room.RandomDamageEnabled = Label("RandomDamageEnabled", info);

@@ -55,17 +55,9 @@ namespace GamePlayer
 			MainMenu menu = Add<MainMenu>(Go("MainMenu"));
 			MainMenuNavigation nav = Add<MainMenuNavigation>(Go("MainMenuNavigation"));
 			Label("Title", canvas, "Main Menu");
-			MenuButton("PlayButton", canvas, menu, nav.OnPlayClick);
-			MenuButton("NetworkButton", canvas, menu, nav.OnNetWorkClick);
-			MenuButton("TutorialButton", canvas, menu, nav.OnTutorialClick);
-		}
-
-		/// <summary>A menu button: the click sound, then the navigation.</summary>
-		internal static Button MenuButton(string name, GameObject parent, MainMenu menu, UnityEngine.Events.UnityAction onClick)
-		{
-			Button b = Btn(name, parent, menu.PlaySfxOnButtonClick);
-			b.onClick.AddListener(onClick);
-			return b;
+			SoundButton("PlayButton", canvas, menu.PlaySfxOnButtonClick, nav.OnPlayClick);
+			SoundButton("NetworkButton", canvas, menu.PlaySfxOnButtonClick, nav.OnNetWorkClick);
+			SoundButton("TutorialButton", canvas, menu.PlaySfxOnButtonClick, nav.OnTutorialClick);
 		}
 
 		static void Intro()

@@ -31,13 +31,13 @@ namespace GamePlayer
 			t.keyImageBgs = new Image[TutorialKeys.Length];
 			for (int i = 0; i < TutorialKeys.Length; i++)
 			{
-				t.keyImageBgs[i] = Panel("Key" + TutorialKeys[i] + "Bg", t.TutorialKeyInputPanel).GetComponent<Image>();
-				t.KeyImages[i] = Panel("Key" + TutorialKeys[i], t.keyImageBgs[i].gameObject).GetComponent<Image>();
+				t.keyImageBgs[i] = Img("Key" + TutorialKeys[i] + "Bg", t.TutorialKeyInputPanel);
+				t.KeyImages[i] = Img("Key" + TutorialKeys[i], t.keyImageBgs[i].gameObject);
 				Label("Key" + TutorialKeys[i] + "Caption", t.KeyImages[i].gameObject, TutorialKeys[i]);
 			}
 
 			t.loadingPanel = Panel("TutorialLoadingPanel", canvas);
-			t.tutorialImage = Panel("TutorialImage", t.loadingPanel).GetComponent<Image>();
+			t.tutorialImage = Img("TutorialImage", t.loadingPanel);
 			t.tutorialNameLabel = Label("TutorialNameLabel", t.loadingPanel);
 			t.loadingLabel = Label("TutorialLoadingLabel", t.loadingPanel, "Loading...");
 			// The ready marks of a networked tutorial: shown after loading, until both players pressed a key.

@@ -43,6 +43,16 @@ namespace GamePlayer
 			return b;
 		}
 
+		/// <summary>A button that first plays its scene's click sound, then runs its handler.</summary>
+		public static Button SoundButton(string name, GameObject parent, UnityAction sound, UnityAction onClick = null)
+		{
+			Button b = Btn(name, parent, sound);
+			if (onClick != null) b.onClick.AddListener(onClick);
+			return b;
+		}
+
+		public static Image Img(string name, GameObject parent) { return Panel(name, parent).GetComponent<Image>(); }
+
 		/// <summary>Builds an object and registers it as a prefab under a Resources path.</summary>
 		public static GameObject Prefab(string path, System.Func<GameObject> make)
 		{

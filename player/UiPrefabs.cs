@@ -6,7 +6,6 @@ namespace GamePlayer
 {
 	public static partial class Prefabs
 	{
-		static Image Img(string name, GameObject parent) { return Panel(name, parent).GetComponent<Image>(); }
 
 		static void UiPrefabs()
 		{

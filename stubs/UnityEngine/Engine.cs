@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		public static int ExceptionCount { get; private set; }
 		public static string ResourcesRoot = Path.Combine(AppContext.BaseDirectory, "Resources");
-		public static bool Echo = true;
 		/// <summary>Every log line (Debug.Log, warnings, errors, sounds, exceptions).</summary>
 		public static event Action<string> Logged;
 		/// <summary>Raised in every frame after the Start calls, before Update: where Unity's event system handles UI input.</summary>
@@ -40,7 +39,7 @@ namespace UnityEngine
 
 		public static void Log(string line)
 		{
-			if (Echo) Console.WriteLine(line);
+			Console.WriteLine(line);
 			Logged?.Invoke(line);
 		}
 
@@ -344,7 +343,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
 					bool engineType = t.Assembly == typeof(Engine).Assembly;
 					if (!engineType && !(f.IsPublic && Serializable(f.FieldType))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
