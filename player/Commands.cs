@@ -131,14 +131,14 @@ namespace GamePlayer
 		}
 
 		// Frames the mouse rests over a world object before a press, as a hand takes it there first; presses of
-		// separate clicks are then far enough apart (0.2 s) not to make a double click.
+		// separate clicks are then far enough apart (0.2 s) not to make a double click. On the UI it rests one frame.
 		const int Rest = 3;
 
 		void Click(string name, int button, int rest)
 		{
 			GameObject target = Target(name);
 			Hover(target);
-			if (!IsUI(target)) Frames(rest);
+			Frames(IsUI(target) ? 1 : rest);
 			if (IsUI(target)) pending += () =>
 			{
 				PointerEventData data = new PointerEventData { button = button == 0 ? PointerEventData.InputButton.Left : PointerEventData.InputButton.Right };

@@ -82,6 +82,7 @@ namespace GamePlayer
 			GameObject g = Sprite(name);
 			Add<Animator>(g);
 			Add<AudioSource>(g);
+			Add<Halo>(g).enabled = false;
 			return g;
 		}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace GamePlayer
@@ -60,5 +61,13 @@ namespace GamePlayer
 			Engine.Build(() => g = Engine.RegisterPrefab(path, make()));
 			return g;
 		}
+	}
+
+	/// <summary>Stands for the event trigger a prefab carries in the editor: runs its events when the pointer enters and leaves.</summary>
+	public class PointerTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+	{
+		public UnityEvent enter = new UnityEvent(), exit = new UnityEvent();
+		public void OnPointerEnter(PointerEventData eventData) { enter.Invoke(); }
+		public void OnPointerExit(PointerEventData eventData) { exit.Invoke(); }
 	}
 }

@@ -69,7 +69,10 @@ namespace GamePlayer
 			GameObject g = Panel(name);
 			UnitStatsSection s = Add<UnitStatsSection>(g);
 			s.MainPanel = g.GetComponent<Image>();
-			s.UnitHeadshot = Img("UnitHeadshot", g);
+			s.UnitHeadshot = Btn("UnitHeadshot", g, s.OnPortraitClick).image;
+			PointerTrigger hover = Add<PointerTrigger>(g);
+			hover.enter.AddListener(s.OnHover);
+			hover.exit.AddListener(s.OnExitHover);
 			s.HealthPanel = Img("HealthPanel", g);
 			s.HealthValueBackground = Img("HealthValueBackground", g);
 			s.HealthLabel = Label("HealthLabel", g);

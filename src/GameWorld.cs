@@ -1131,6 +1131,7 @@ public class GameWorld : MonoBehaviour
         // Set flags to clear out relic check
         inRelicCheckPlayerId = -1;
         playerWaitedForRelicCheck = false;
+        relicCheckAlert.SetActive(false);
     }
 
     /* This method transitions from playtime to game over in the GameWorld. */

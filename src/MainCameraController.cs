@@ -83,6 +83,7 @@ public class MainCameraController : MonoBehaviour
         // Matches the starting cameraAngleTarget of 30 so the first smooth turn begins from where
         // the target already points.
         cameraTarget.transform.Rotate(Vector3.up * (30));
+        cameraAngleTarget = 30f;
 
         // Static copy so the static moveCameraTo methods can read the target's height.
         cameraTargetStatic = cameraTarget;

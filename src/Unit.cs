@@ -439,6 +439,7 @@ public abstract class Unit
                         int hpVal;
                         int.TryParse(value, out hpVal);
 
+                        unitStatsSection.ReduceHealth(hitPoint, hitPoint - hpVal, "player:" + playerID + "unit:" + unitID);
                         hitPoint = hitPoint - hpVal;
                         break;
                     case "damage":
@@ -552,11 +553,12 @@ public abstract class Unit
 
                 float prevDist = Vector2.Distance(currentWayPointPos, unitCurrentPos);
                 // afterMoveDist is the length of this frame's step, not a distance to the
-                // waypoint; the waypoint counts as reached once the step would be longer than the
-                // remaining distance.
+                // waypoint; the waypoint counts as reached once the step reaches the remaining
+                // distance, or the unit stands on it within float error (moveTo.normalized is then
+                // zero, and so is the step).
                 float afterMoveDist = Vector2.Distance(unitCurrentPos + deltaMove, unitCurrentPos);
 
-                if (prevDist < afterMoveDist)
+                if (prevDist <= afterMoveDist || prevDist < 1e-5f)
                 {
 
                     // We have reached currentWayPoint, point to next waypoint in path
@@ -565,7 +567,7 @@ public abstract class Unit
                     // waypoint. It is applied to the next leg so the frame still covers about
                     // speed * deltaTime. Example: 0.3 remaining and a step of 0.5 gives a leftover
                     // of 0.2, so lerpPercentage = 0.4.
-                    float lerpPercentage = leftoverDist / afterMoveDist;
+                    float lerpPercentage = afterMoveDist > 0f ? leftoverDist / afterMoveDist : 0f;
                     unitAsset.transform.position =
                         new Vector3(currentWayPointPos.x, unitAsset.transform.position.y, currentWayPointPos.y);
                     topViewIcon.transform.position =

@@ -94,6 +94,9 @@ namespace UnityEngine
 		public float range { get; set; } = 10f;
 	}
 
+	/// <summary>A glow around an object; scripts reach it by its type name only, as in Unity.</summary>
+	public class Halo : Behaviour { }
+
 	public class Animator : Behaviour
 	{
 		public void SetTrigger(string name) { }

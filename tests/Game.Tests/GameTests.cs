@@ -119,11 +119,13 @@ public class GameTests
 		Assert.True(walk.Min(p => Flat(p, Tile(1, 2))) < 0.25f);
 		Assert.True(walk.Min(p => Flat(p, Tile(2, 2))) > 1f);
 
-		// The move left one step: only neighbours light up now.
+		// The move left one step: only neighbours light up now. A step sideways, landing on its tile in a frame, ends there.
 		play.Execute("click (2,3)");
 		Assert.True(Tile(2, 4).movableHighlight.activeSelf);
 		Assert.False(Tile(2, 1).movableHighlight.activeSelf);
-		play.Execute("key Escape");
+		play.Execute("click (1,3)");
+		play.Frames(40);
+		Assert.Same(hitter, UnitAt(1, 3));
 
 		// A gunner (3 moves) reaches (3,3) but not (3,4).
 		play.Execute("click (3,0)");
@@ -220,6 +222,7 @@ public class GameTests
 		Assert.Equal(1, GameLogic.playerSlots[0].totalRelics());
 		Assert.Equal(3, Spots("ScoreboardSpots"));
 		Assert.Equal(1, Spots("PlayerOneRelics"));
+
 		Assert.False(play.Failed);
 	}
 
@@ -311,7 +314,7 @@ public class GameTests
 	public void TheCameraPansRotatesZoomsAndSwitchesToTopView()
 	{
 		Commands play = Started(Squad, Squad);
-		play.Frames(40);
+		play.Frames(50);
 		Transform target = GameObject.Find("CameraTarget").transform;
 		Camera camera = Camera.main;
 		Assert.Equal(20f, camera.orthographicSize, 1);
@@ -360,6 +363,12 @@ public class GameTests
 		Assert.True(relic.getRelicAsset().activeSelf);
 		fromTarget = camera.transform.position - target.position;
 		Assert.True(Vector2.Distance(new Vector2(fromTarget.x, fromTarget.z), new Vector2(0, 0)) > 10f);
+
+		// The next game starts from the first view again: its first Q turns to 90 degrees.
+		play = Started(Squad, Squad);
+		play.Frames(50);
+		play.Execute("key Q");
+		Assert.Equal(90f, GameObject.Find("CameraTarget").transform.eulerAngles.y, 1);
 		Assert.False(play.Failed);
 	}
 
@@ -417,10 +426,18 @@ public class GameTests
 		Assert.Equal(GameLogic.GAME_STATE.MOVE_ACTION_SELECTED, GameLogic.currentState);
 		Assert.Same(hitter, GameLogic.getSelectedUnit());
 
+		// The pointer on the card lights the unit; its portrait takes the camera to the unit.
+		Behaviour halo = (Behaviour)hitter.getAsset().GetComponent("Halo");
+		play.Execute("hover UnitStatsSection_Left(Clone)");
+		Assert.True(halo.enabled);
+		play.Execute("click UnitHeadshot");
+		Assert.False(halo.enabled);
+		play.Frames(60);
+		Assert.True(Flat(GameObject.Find("CameraTarget").transform.position, hitter.getStandingTile()) < 0.1f);
+
 		// Its relic details: the level reached is marked; moving the mouse away closes them.
 		play.Execute("click (1,2)");
 		play.Frames(40);
-		play.Execute("hover PlayerOneStatsPanel");
 		play.Execute("click RelicInfoButton");
 		Assert.True(card.RelicInfo.gameObject.activeSelf);
 		Text[] levels = card.RelicInfo.transform.Cast<Transform>().Select(t => t.GetComponent<Text>()).Where(t => t.text.Length > 0).ToArray();

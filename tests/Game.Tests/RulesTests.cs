@@ -172,6 +172,19 @@ public class RulesTests
 		play.Execute("dclick (3,5)");
 		Assert.NotEqual(GameLogic.GAME_STATE.TRADE_ACTION_SELECTED, GameLogic.currentState);
 		Assert.Equal(4, GameLogic.playerSlots[0].totalRelics());
+
+		// A hitter that walked onto two relics has two more hit points, on its card too; they go with the second relic.
+		play = Started(Squad, Squad);
+		hitter = UnitAt(2, 0);
+		Tile(4, 3).replaceRelic(Tile(3, 4));
+		Move(play, 2, 0, 3, 4);
+		Move(play, 3, 4, 3, 5);
+		Assert.Equal("12", hitter.unitStatsSection.HealthLabel.text);
+		Place(UnitAt(4, 0), 4, 5);
+		play.Execute("dclick (3,5)");
+		play.Execute("click (4,5)");
+		Assert.Equal(10, hitter.getHP());
+		Assert.Equal("10", hitter.unitStatsSection.HealthLabel.text);
 		Assert.False(play.Failed);
 	}
 
@@ -238,6 +251,7 @@ public class RulesTests
 		Attack(play, 3, 4, 4, 3);
 		Assert.True(gunner.isDead());
 		Assert.Equal(1, GameLogic.playerSlots[0].totalRelics());
+		Assert.False(Shown("RelicCheckAlert"));
 		play.Execute("click EndTurnButton");
 		Assert.Equal(GameLogic.GAME_TURN.PLAYER_ONE_TURN, GameLogic.currentTurn);
 		Assert.Equal(GameLogic.GAME_STATE.IDLE, GameLogic.currentState);

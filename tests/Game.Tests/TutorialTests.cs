@@ -123,6 +123,7 @@ public class TutorialTests
 		play.Execute("click ConfirmSpawnButton");
 		Assert.Equal(GameLogic.GAME_STATE.IDLE, GameLogic.currentState);
 		Assert.True(Shown("EndTurnButton"));
+		Assert.False(GameObject.Find("EndTurnButton").GetComponent<Button>().interactable);
 
 		Line(play, "Relics win games. Click your Hitter, then the relic.");
 		play.Execute("click " + Hitter);
