@@ -12,7 +12,7 @@ namespace UnityEngine.Networking
 		readonly Dictionary<short, NetworkMessageDelegate> handlers = new Dictionary<short, NetworkMessageDelegate>();
 		NetworkConnection m_Connection;
 		bool connectCalled;
-		// The manager that started this client, told when it connects and when it loses its server.
+		// The manager that started this client, told when it loses its server.
 		internal NetworkManager manager;
 
 		public NetworkClient() { }
@@ -36,7 +36,6 @@ namespace UnityEngine.Networking
 			tcp.NoDelay = true;
 			m_Connection = new NetworkConnection(1, tcp);
 			Open(true);
-			m_Connection.StartReading();
 		}
 
 		internal void ConnectLocal()
@@ -56,7 +55,8 @@ namespace UnityEngine.Networking
 			{
 				if (!conn.isOpen) return;
 				NetworkMessage.Invoke(handlers, conn, MsgType.Connect, new byte[0]);
-				if (remote && manager != null) manager.ConnectedToServer();
+				// Over UNet's relay the server's answers need a round trip: they come from the next frame on.
+				if (remote) NetworkLoop.PostNextFrame(conn.StartReading);
 			});
 		}
 

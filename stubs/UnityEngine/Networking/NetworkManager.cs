@@ -1,7 +1,6 @@
 // Stand-in for Unity's networking (UNet), not Unity itself: the NetworkManager base of the game's manager.
 // Its object survives scene loads. StartHost adds the host's own in-process client to the server (the
 // listening socket is opened by NetworkServer.Listen); StartClient connects to the match's host.
-using System.Collections.Generic;
 using UnityEngine.Networking.Match;
 
 namespace UnityEngine.Networking
@@ -69,15 +68,6 @@ namespace UnityEngine.Networking
 		public virtual void OnServerDisconnect(NetworkConnection conn) { }
 		public virtual void OnMatchCreate(CreateMatchResponse matchInfo) { }
 		public virtual void OnMatchList(ListMatchResponse matchList) { }
-
-		// A client that reached a remote server sends the engine message OnConnectedToServer to the
-		// scripts on this object (the game announces its player's name there).
-		internal void ConnectedToServer()
-		{
-			if (this == null) return;
-			foreach (Component c in new List<Component>(gameObject.components))
-				if (c is MonoBehaviour mb) Engine.Call(mb, "OnConnectedToServer");
-		}
 
 		// As UNet's manager does, a client that loses its server is stopped.
 		internal void ClientLost(NetworkClient lostClient)
