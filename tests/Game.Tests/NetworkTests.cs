@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using GamePlayer;
 using UnityEngine;
@@ -13,8 +13,8 @@ using Xunit;
 
 /// <summary>
 /// Networked play across the loopback for real: the game hosts through its NetManager, and the test is the
-/// second player, a bare client that joins through the matchmaker. Each test has its own match folder and
-/// stops the host at the end (the server's state is static).
+/// second player, a bare client that joins through the matchmaker (or the game joins a host run as the player
+/// program). Each test has its own match folder and stops the host at the end (the server's state is static).
 /// </summary>
 public class NetworkTests : IDisposable
 {
@@ -70,30 +70,38 @@ public class NetworkTests : IDisposable
 	}
 
 	[Fact]
-	public void TheMatchmakerListsACreatedMatchAndRefusesAWrongPassword()
+	public void TheGameJoinsAMatchHostedByThePlayerProgramAndIsAnnouncedInTheWaitingRoom()
 	{
-		Host("Cy", "secret");
-		MatchDesc match = ListMatches().Single();
-		Assert.Equal("k~ClubNight~3v3Mode~Cy", match.name);
+		// The host is the player program with these commands: it names itself, hosts ClubNight and ends when this side leaves.
+		Process host = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true });
+		try
+		{
+			host.StandardInput.Write("key Space\nframes 2\nclick NetworkButton\nframes 1\ntype NameField Ann\nclick ConfirmNameButton\nclick HostButton\nframes 2\nclick PlayButton\nuntil Has Disconnected 6000\n");
+			host.StandardInput.Close();
+			string line;
+			do line = host.StandardOutput.ReadLine(); while (line != null && line != "[Scene] WaitingRoom");
 
-		Assert.False(JoinMatch(match.networkId, "wrong").success);
-		// The game's own join sends an empty password.
-		Assert.False(JoinMatch(match.networkId, string.Empty).success);
-		JoinMatchResponse joined = JoinMatch(match.networkId, "secret");
-		Assert.True(joined.success);
-		Assert.Equal(match.networkId, joined.networkId);
+			play = Commands.Start("Main Menu");
+			play.Frames(1);
+			foreach (string command in new[] { "click NetworkButton", "frames 1", "type NameField Bob", "click ConfirmNameButton", "click JoinButton", "frames 1",
+				"click ListRoomsButton", "until Ann - ClubNight (3v3Mode) 100", "click RoomButton(Clone)", "until [Bob] Has Connected 200" })
+				play.Execute(command);
+			Assert.Equal("WaitingRoom", Engine.CurrentScene);
+			Assert.Equal(1, Manager().playerId);
+			Assert.Equal("[Bob] Has Connected", Text("ChatText"));
+			Assert.Equal(new[] { "ClubNight", "3v3", "2/4" }, new[] { Text("MapNameLabel"), Text("UnitCount"), Text("RelicAmountLabel") });
+			Assert.False(play.Failed);
 
-		Manager().Stop();
-		Until(() => Engine.CurrentScene == "NetLobby");
-		Assert.Empty(ListMatches());
-		Assert.False(play.Failed);
+			Manager().StopClient();
+			Assert.True(host.WaitForExit(30000));
+			Assert.Equal(0, host.ExitCode);
+		}
+		finally { if (!host.HasExited) host.Kill(); }
 	}
 
 	[Fact]
 	public void TheOtherPlayersFactionSpawnMoveAndEndTurnChangeTheHostsGame()
 	{
-		// A unit hovered in an earlier test's game is still GameLogic's hovered unit; a new game does not forget it.
-		typeof(GameLogic).GetField("hoveringUnit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Host("Ann", string.Empty);
 		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
 		bob.client.Send(MessageTypes.ServerMsgType.Joined, new NetworkSystem.StringMessage("Bob"));
