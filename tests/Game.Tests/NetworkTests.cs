@@ -46,9 +46,9 @@ public class NetworkTests : IDisposable
 		Until(() => bob.Got(MessageTypes.ClientMsgType.GameData).Contains("ClubNight~3v3Mode"));
 		Until(() => bob.Got(MessageTypes.ClientMsgType.Seed).Count == 1);
 
-		// What the game's joiner sends once connected: its name, announced to everyone.
-		bob.client.Send(MessageTypes.ServerMsgType.Joined, new NetworkSystem.StringMessage("Bob"));
-		Until(() => Text("ChatText").Contains("[Bob] Has Connected!") && bob.Got(MessageTypes.ClientMsgType.Joined).Contains("[Bob] Has Connected!"));
+		// What the game's joiner sends once it has the host's map and mode: its name, announced to everyone.
+		bob.client.Send(MessageTypes.ServerMsgType.ClientName, new NetworkSystem.StringMessage("Bob"));
+		Until(() => Text("ChatText").Contains("[Bob] Has Connected") && bob.Got(MessageTypes.ClientMsgType.Joined).Contains("[Bob] Has Connected"));
 
 		bob.client.Send(MessageTypes.ServerMsgType.Chat, new NetworkSystem.StringMessage("[Bob] hello"));
 		Until(() => Text("ChatText").Contains("[Bob] hello") && bob.Got(MessageTypes.ClientMsgType.Chat).Contains("[Bob] hello"));
@@ -104,8 +104,8 @@ public class NetworkTests : IDisposable
 	{
 		Host("Ann", string.Empty);
 		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
-		bob.client.Send(MessageTypes.ServerMsgType.Joined, new NetworkSystem.StringMessage("Bob"));
-		Until(() => Text("ChatText").Contains("[Bob] Has Connected!"));
+		bob.client.Send(MessageTypes.ServerMsgType.ClientName, new NetworkSystem.StringMessage("Bob"));
+		Until(() => Text("ChatText").Contains("[Bob] Has Connected"));
 
 		// The host starts a normal game: both load the coin toss. The toss goes to the other player (id 1).
 		play.Execute("click StartGameButton");
