@@ -962,9 +962,9 @@ public class TutorialModule
     }
 
     /// <summary>
-    /// A key outside the allowed set is rejected before any objective is checked. With in-order
-    /// clearing, a first objective of another kind gives NOT_APPLICABLE, which is kept apart from
-    /// WRONG_INPUT.
+    /// A key outside the allowed set is rejected (KEY_NOT_ALLOWED) before any objective is checked.
+    /// With in-order clearing, a first objective of another kind gives NOT_APPLICABLE, which is kept
+    /// apart from NOT_CLEARED.
     /// </summary>
     public Objective.OBJECTIVE_RESULT updateKeyboardInput(KeyCode unityKey)
     {

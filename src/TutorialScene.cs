@@ -97,8 +97,8 @@ public class TutorialScene : MonoBehaviour {
 		Load (false);
 	}
 	/// <summary>
-	/// hasNextTutorial is true only from Reload; with no stored next tutorial name it falls back to
-	/// the default lesson, the same one a fresh load uses.
+	/// hasNextTutorial is true from Reload, retry and replay; with no stored next tutorial name it
+	/// falls back to the default lesson, the same one a fresh load uses.
 	/// </summary>
 	void Load(bool hasNextTutorial)
     {

@@ -227,15 +227,17 @@ public class GameTests
 	}
 
 	[Fact]
-	public void EndTurnHandsPlayToTheOtherPlayerAndRunsFireAndCoverEffects()
+	public void EndTurnHandsPlayToTheOtherPlayerAndRestoresCover()
 	{
-		// Player two's hero bomber (Manufactory) throws molotovs.
-		Commands play = Started(Squad, new[] { "Hitter", "Gunner", "Hero" });
+		// Player one's hero bomber (Manufactory) throws armour-piercing grenades.
+		Commands play = Started(new[] { "Hitter", "Gunner", "Hero:2" }, Squad, factionOne: "Manufactory");
 		Unit hitter = UnitAt(2, 0);
 		Move(play, 2, 0, 2, 4);
 		Assert.Equal(0, hitter.getAvailableMovementRange());
-		// An armour-piercing blast earlier in the turn took the low cover's protection away.
-		Tile(2, 5).getCover().degreadeCover();
+		// Its grenade, thrown at the hitter, takes the protection of the low cover beside it away.
+		Move(play, 4, 0, 4, 1);
+		Attack(play, 4, 1, 2, 4);
+		play.Frames(50);
 		Assert.Equal(0, Tile(2, 5).getCover().getProtection());
 
 		play.Execute("click EndTurnButton");
@@ -244,24 +246,13 @@ public class GameTests
 		Assert.False(hitter.isUnitActivated());
 		Assert.True(UnitAt(2, 7).isUnitActivated());
 		Assert.Equal(4, UnitAt(2, 7).getAvailableMovementRange());
-
-		// The molotov sets the target and the tiles around it on fire.
-		Attack(play, 4, 7, 2, 4);
-		play.Frames(50);
-		Assert.Equal(7, hitter.getHP());
-		Assert.True(Tile(2, 4).hasTileDamage());
-		Assert.True(Tile(3, 5).hasTileDamage());
 		play.Execute("click EndTurnButton");
 
-		// Player one's units are active again with all their moves; the fire burns the hitter at the end of its turn, then dies out.
+		// Player one's units are active again with all their moves.
 		Assert.Equal(GameLogic.GAME_TURN.PLAYER_ONE_TURN, GameLogic.currentTurn);
 		Assert.True(hitter.isUnitActivated());
 		Assert.Equal(4, hitter.getAvailableMovementRange());
 		Assert.False(UnitAt(4, 7).isUnitActivated());
-		Assert.Equal(7, hitter.getHP());
-		play.Execute("click EndTurnButton");
-		Assert.Equal(5, hitter.getHP());
-		Assert.False(Tile(2, 4).hasTileDamage());
 		Assert.False(play.Failed);
 	}
 

@@ -1,4 +1,3 @@
-using System.Reflection;
 using GamePlayer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,8 +8,7 @@ public class IntroTests
 	[Fact]
 	public void IntroFadesAndAKeySkipsItToTheMainMenu()
 	{
-		// The intro plays once per run; let this test see it from the start.
-		typeof(Intro).GetField("dirty", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// The intro plays once per run; no other test starts there.
 		Commands play = Commands.Start();
 		Image background = GameObject.Find("IntroBG").GetComponent<Image>();
 

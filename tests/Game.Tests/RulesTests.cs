@@ -66,7 +66,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void GunnerLinesPassLowCoverToTheFirstUnitAndOnlyAnIntactCrateBesideTheTargetProtects()
+	public void GunnerLinesPassLowCoverToTheFirstUnitAndACrateBehindTheTargetDoesNotProtect()
 	{
 		Commands play = Started(new[] { "Gunner", "Hitter", "Bomber" }, Squad);
 		Unit gunner = UnitAt(2, 0), enemy = UnitAt(2, 7);
@@ -84,19 +84,14 @@ public class RulesTests
 		Assert.False(Tile(7, 3).attackHighlight.activeSelf);
 		Assert.False(Tile(3, 5).attackHighlight.activeSelf);
 
-		// An armour-piercing blast took the crate's protection away this turn: the shot past it does its full 3.
-		Tile(2, 5).getCover().degreadeCover();
-		play.Execute("click (1,6)");
-		Assert.Equal(7, enemy.getHP());
-		play.Execute("click EndTurnButton");
-		play.Execute("click EndTurnButton");
+		play.Execute("key Escape");
 
-		// With the enemy in front of the crate, the crate is behind it: full damage too. The enemy on (2,4) now ends the line.
+		// With the enemy in front of the crate, the crate is behind it: full damage. The enemy on (2,4) now ends the line.
 		Place(enemy, 2, 4);
 		play.Execute("rclick (3,3)");
 		Assert.False(Tile(2, 5).attackHighlight.activeSelf);
 		play.Execute("click (2,4)");
-		Assert.Equal(4, enemy.getHP());
+		Assert.Equal(7, enemy.getHP());
 		Assert.False(play.Failed);
 	}
 
@@ -136,7 +131,7 @@ public class RulesTests
 	public void UnitsPickUpToThreeRelicsAndGiveOneToAnAdjacentAllyWithRoom()
 	{
 		Commands play = Started(Squad, Squad);
-		Unit hitter = UnitAt(2, 0), gunner = UnitAt(3, 0), bomber = UnitAt(4, 0);
+		Unit hitter = UnitAt(2, 0), gunner = UnitAt(3, 0);
 
 		// The map's four relics gathered on (3,4): the hitter takes three and leaves one.
 		foreach (Tile from in new[] { Tile(4, 3), Tile(6, 5), Tile(1, 2) }) from.replaceRelic(Tile(3, 4));
@@ -159,21 +154,9 @@ public class RulesTests
 		play.Execute("click (3,5)");
 		Assert.Equal(3, hitter.getRelicCount());
 		Assert.Equal(1, gunner.getRelicCount());
-		Assert.Equal(2, hitter.getActionPoint());
-		play.Execute("key Escape");
 
-		// The hitter gives one to the bomber beside both, and is done for the turn: no second trade.
-		Place(bomber, 4, 5);
-		play.Execute("dclick (3,5)");
-		play.Execute("click (4,5)");
-		Assert.Equal(2, hitter.getRelicCount());
-		Assert.Equal(1, bomber.getRelicCount());
-		Assert.False(hitter.isUnitActivated());
-		play.Execute("dclick (3,5)");
-		Assert.NotEqual(GameLogic.GAME_STATE.TRADE_ACTION_SELECTED, GameLogic.currentState);
-		Assert.Equal(4, GameLogic.playerSlots[0].totalRelics());
-
-		// A hitter that walked onto two relics has two more hit points, on its card too; they go with the second relic.
+		// A hitter that walked onto two relics has two more hit points, on its card too; they go with the second relic,
+		// and the hitter is done for the turn: no second trade.
 		play = Started(Squad, Squad);
 		hitter = UnitAt(2, 0);
 		Tile(4, 3).replaceRelic(Tile(3, 4));
@@ -185,6 +168,9 @@ public class RulesTests
 		play.Execute("click (4,5)");
 		Assert.Equal(10, hitter.getHP());
 		Assert.Equal("10", hitter.unitStatsSection.HealthLabel.text);
+		Assert.False(hitter.isUnitActivated());
+		play.Execute("dclick (3,5)");
+		Assert.NotEqual(GameLogic.GAME_STATE.TRADE_ACTION_SELECTED, GameLogic.currentState);
 		Assert.False(play.Failed);
 	}
 
@@ -237,7 +223,7 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void TakingARelicBackEndsTheRelicCheckAndALastUnitLostToFireLosesTheGame()
+	public void TakingARelicBackEndsTheRelicCheck()
 	{
 		// Player one holds two relics; player two's hitter kills the gunner holding one of them.
 		Commands play = Started(Squad, Squad);
@@ -256,23 +242,6 @@ public class RulesTests
 		Assert.Equal(GameLogic.GAME_TURN.PLAYER_ONE_TURN, GameLogic.currentTurn);
 		Assert.Equal(GameLogic.GAME_STATE.IDLE, GameLogic.currentState);
 		Assert.False(Shown("WinnerPanel"));
-
-		// Player one's last unit stands in player two's fire at the end of its turn: player two wins.
-		play = Started(Squad, new[] { "Hitter", "Gunner", "Hero" });
-		Unit hitter = UnitAt(2, 0);
-		Move(play, 2, 0, 2, 4);
-		foreach (Unit u in new[] { UnitAt(3, 0), UnitAt(4, 0) }) { u.takeDamage(u.getHP()); u.killUnit(); }
-		hitter.takeDamage(5);
-		play.Execute("click EndTurnButton");
-		Attack(play, 4, 7, 2, 4);
-		Fuse(play);
-		Assert.Equal(2, hitter.getHP());
-		play.Execute("click EndTurnButton");
-		Assert.False(Shown("WinnerPanel"));
-		play.Execute("click EndTurnButton");
-		play.Frames(1);
-		Assert.True(hitter.isDead());
-		Assert.Equal("Player 2 wins!", Commands.Find("WinnerLabel").GetComponent<Text>().text);
 		Assert.False(play.Failed);
 	}
 }

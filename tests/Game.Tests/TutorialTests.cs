@@ -68,11 +68,13 @@ public class TutorialTests
 		play.Execute("key Space");
 		Assert.False(Shown("TutorialLoadingPanel"));
 		play.Frames(3);
+		Assert.NotEmpty(Text("DialogText"));
 		Assert.StartsWith(Text("DialogText"), "Welcome, Player 1!");
 		Assert.NotEqual("Welcome, Player 1!", Text("DialogText"));
 		Line(play, "Welcome, Player 1!");
 		play.Execute("click DialogBox");
 		play.Frames(3);
+		Assert.NotEmpty(Text("DialogText"));
 		Assert.StartsWith(Text("DialogText"), "Before a match, each side places its squad.");
 
 		// "]" shows the rest of the line and ends the state: the next one's dialog starts.
