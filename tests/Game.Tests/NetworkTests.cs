@@ -35,14 +35,14 @@ public class NetworkTests : IDisposable
 	[Fact]
 	public void AChatLineRelayedByTheHostReachesEveryClientAndLeavingEndsTheMatch()
 	{
-		Host("Ann", string.Empty);
+		Host("Ann");
 		MatchDesc match = ListMatches().Single();
 		Assert.Equal("k~ClubNight~3v3Mode~Ann", match.name);
 		Assert.Equal("ClubNight", Text("MapNameLabel"));
 		Assert.Equal("3v3", Text("UnitCount"));
 		Assert.Equal("2/4", Text("RelicAmountLabel"));
 
-		RemotePlayer bob = Join(match, string.Empty);
+		RemotePlayer bob = Join(match);
 		Until(() => bob.Got(MessageTypes.ClientMsgType.GameData).Contains("ClubNight~3v3Mode"));
 		Until(() => bob.Got(MessageTypes.ClientMsgType.Seed).Count == 1);
 
@@ -102,8 +102,8 @@ public class NetworkTests : IDisposable
 	[Fact]
 	public void TheOtherPlayersFactionSpawnMoveAndEndTurnChangeTheHostsGame()
 	{
-		Host("Ann", string.Empty);
-		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
+		Host("Ann");
+		RemotePlayer bob = Join(ListMatches().Single());
 		bob.client.Send(MessageTypes.ServerMsgType.ClientName, new NetworkSystem.StringMessage("Bob"));
 		Until(() => Text("ChatText").Contains("[Bob] Has Connected"));
 
@@ -153,8 +153,8 @@ public class NetworkTests : IDisposable
 	[Fact]
 	public void TheOtherPlayersRelicTradeAndAttackChangeTheHostsGame()
 	{
-		Host("Ann", string.Empty);
-		RemotePlayer bob = Join(ListMatches().Single(), string.Empty);
+		Host("Ann");
+		RemotePlayer bob = Join(ListMatches().Single());
 
 		// A game on ClubNight that the other player (id 1) begins, as the load screen's start sets it up.
 		GameLogic.init1V1Setting(2, 1, "Manufactory", "KnowledgeCabal", "ClubNight", "3v3Mode");
@@ -191,7 +191,7 @@ public class NetworkTests : IDisposable
 	// ---- the host: the player's scenes and the game's NetManager ----
 
 	/// <summary>Names the player in the net lobby, then hosts ClubNight as the lobby's play button does, and waits in the waiting room.</summary>
-	void Host(string name, string password)
+	void Host(string name)
 	{
 		play = Commands.Start("Main Menu");
 		play.Frames(1);
@@ -202,7 +202,7 @@ public class NetworkTests : IDisposable
 		Assert.Equal(name, Manager().playerName);
 		GameLoad.mapName = "ClubNight";
 		GameLoad.modeName = "3v3Mode";
-		Manager().OnHostClick("k", password);
+		Manager().OnHostClick("k", string.Empty);
 		Until(() => Engine.CurrentScene == "WaitingRoom" && Text("MapNameLabel") == GameLoad.mapName);
 		Assert.True(Manager().IsServer());
 		Assert.Equal(0, Manager().playerId);
@@ -246,14 +246,9 @@ public class NetworkTests : IDisposable
 
 	List<MatchDesc> ListMatches() { return Ask<ListMatchResponse>(done => Matchmaker().ListMatches(0, 20, "", done)).matches; }
 
-	JoinMatchResponse JoinMatch(UnityEngine.Networking.Types.NetworkID id, string password)
+	RemotePlayer Join(MatchDesc match)
 	{
-		return Ask<JoinMatchResponse>(done => Matchmaker().JoinMatch(id, password, done));
-	}
-
-	RemotePlayer Join(MatchDesc match, string password)
-	{
-		JoinMatchResponse joined = JoinMatch(match.networkId, password);
+		JoinMatchResponse joined = Ask<JoinMatchResponse>(done => Matchmaker().JoinMatch(match.networkId, string.Empty, done));
 		Assert.True(joined.success);
 		RemotePlayer player = new RemotePlayer();
 		player.client.Connect(new MatchInfo(joined));
