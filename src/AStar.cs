@@ -128,19 +128,20 @@ public static class AStarPathFinder
             List<Node> neighbours = getNeighbours(curNode, ref closedSet, startNode, destNode);
 
             // The movementRange parameter is not read anywhere in this method.
-            foreach(Node n in neighbours)
+            foreach(Node neighbour in neighbours)
             {
                 // IF THE NODE IS IN CLOSED SET SKIP THIS ITERATION
-                if (contains(ref closedSet, n))
+                if (contains(ref closedSet, neighbour))
                     continue;
 
                 // Neighbours are either 1 or about 1.414 apart on the grid, so diagonal steps cost
                 // more than straight ones.
-                float cost = curNode.gCost + getDistance(curNode, n);
+                float cost = curNode.gCost + getDistance(curNode, neighbour);
 
-                // openSet.Contains compares references, and each neighbour is a new Node object,
-                // so this test is true for every neighbour. As a result, a tile already in the
-                // open set can be added again as a second entry.
+                // Each neighbour is a new Node object, so a tile already in the open set is worked
+                // on through its entry there, found by position: openSet.Contains compares
+                // references.
+                Node n = openSet.Find(o => o.mapPos == neighbour.mapPos) ?? neighbour;
                 if(cost < n.gCost || !openSet.Contains(n))
                 {
                     n.gCost = cost;
@@ -209,14 +210,15 @@ public static class AStarPathFinder
             List<Node> neighbours = getAllNeighbours(curNode, ref closedSet, startNode, destNode);
 
             // Neighbours here come from getAllNeighbours, so blocked tiles are not filtered out.
-            foreach (Node n in neighbours)
+            foreach (Node neighbour in neighbours)
             {
                 // IF THE NODE IS IN CLOSED SET SKIP THIS ITERATION
-                if (contains(ref closedSet, n))
+                if (contains(ref closedSet, neighbour))
                     continue;
 
-                float cost = curNode.gCost + getDistance(curNode, n);
+                float cost = curNode.gCost + getDistance(curNode, neighbour);
 
+                Node n = openSet.Find(o => o.mapPos == neighbour.mapPos) ?? neighbour;
                 if (cost < n.gCost || !openSet.Contains(n))
                 {
                     n.gCost = cost;
@@ -257,8 +259,8 @@ public static class AStarPathFinder
 
     /// <summary>
     /// Builds up to six neighbours of a staggered grid cell, where the offsets depend on whether
-    /// the row is even or odd. Tiles the selected unit cannot enter are pushed into the closed set
-    /// so they are never expanded.
+    /// the row is even or odd. Tiles the selected unit cannot enter from any tile are pushed into
+    /// the closed set so they are never expanded.
     /// </summary>
     public static List<Node> getNeighbours(Node curNode, ref HashSet<Node> closedSet, Node srcNode, Node destNode)
     {
@@ -292,10 +294,11 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, topNode))
                         neighbours.Add(topNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
-                    // Blocked tiles go into the closed set, so later expansions skip them even
-                    // when reached from a different tile with other cover.
+                    // A tile blocked when left from a tile without cover is blocked from any tile,
+                    // so it goes into the closed set. One blocked only because the tile left has
+                    // cover (cover after cover) may still be entered from another tile.
                     Node topNode = new Node(top.getMapPos(), getDistance(srcNode.mapPos, top.getMapPos()), getDistance(top.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, topNode))
                         closedSet.Add(topNode);
@@ -311,7 +314,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, leftNode))
                         neighbours.Add(leftNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node leftNode = new Node(left.getMapPos(), getDistance(srcNode.mapPos, left.getMapPos()), getDistance(left.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, leftNode))
@@ -328,7 +331,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, bottomNode))
                         neighbours.Add(bottomNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node bottomNode = new Node(bottom.getMapPos(), getDistance(srcNode.mapPos, bottom.getMapPos()), getDistance(bottom.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, bottomNode))
@@ -346,7 +349,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, topRightNode))
                         neighbours.Add(topRightNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node topRightNode = new Node(topRight.getMapPos(), getDistance(srcNode.mapPos, topRight.getMapPos()), getDistance(topRight.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, topRightNode))
@@ -363,7 +366,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, rightNode))
                         neighbours.Add(rightNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node rightNode = new Node(right.getMapPos(), getDistance(srcNode.mapPos, right.getMapPos()), getDistance(right.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, rightNode))
@@ -381,7 +384,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, topLeftNode))
                         neighbours.Add(topLeftNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node topLeftNode = new Node(topLeft.getMapPos(), getDistance(srcNode.mapPos, topLeft.getMapPos()), getDistance(topLeft.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, topLeftNode))
@@ -401,7 +404,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, topRightNode))
                         neighbours.Add(topRightNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node topRightNode = new Node(topRight.getMapPos(), getDistance(srcNode.mapPos, topRight.getMapPos()), getDistance(topRight.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, topRightNode))
@@ -418,7 +421,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, leftNode))
                         neighbours.Add(leftNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node leftNode = new Node(left.getMapPos(), getDistance(srcNode.mapPos, left.getMapPos()), getDistance(left.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, leftNode))
@@ -435,7 +438,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, bottomLeftNode))
                         neighbours.Add(bottomLeftNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node bottomLeftNode = new Node(bottomLeft.getMapPos(), getDistance(srcNode.mapPos, bottomLeft.getMapPos()), getDistance(bottomLeft.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, bottomLeftNode))
@@ -452,7 +455,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, bottomNode))
                         neighbours.Add(bottomNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node bottomNode = new Node(bottom.getMapPos(), getDistance(srcNode.mapPos, bottom.getMapPos()), getDistance(bottom.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, bottomNode))
@@ -469,7 +472,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, rightNode))
                         neighbours.Add(rightNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node rightNode = new Node(right.getMapPos(), getDistance(srcNode.mapPos, right.getMapPos()), getDistance(right.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, rightNode))
@@ -486,7 +489,7 @@ public static class AStarPathFinder
                     if (!contains(ref closedSet, topNode))
                         neighbours.Add(topNode);
                 }
-                else
+                else if (!curTileHasCover)
                 {
                     Node topNode = new Node(top.getMapPos(), getDistance(srcNode.mapPos, top.getMapPos()), getDistance(top.getMapPos(), destNode.mapPos));
                     if (!contains(ref closedSet, topNode))

@@ -37,7 +37,7 @@ public class Billboard : MonoBehaviour {
             // The pitch is copied directly from the camera, so x_axis replaces the object's pitch
             // rather than adding to it.
             q.eulerAngles = new Vector3(curCamAngle, q.eulerAngles.y, q.eulerAngles.z);
-            this.transform.localRotation = q;
+            this.transform.rotation = q;
         }
 
 

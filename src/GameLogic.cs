@@ -158,6 +158,7 @@ public static class GameLogic {
 
 	public static void enableTutorialMode() {
 
+		isNetworked = false;
 		GameObject nMan = GameObject.Find("NetworkManager");
 
 		if(nMan != null)
@@ -243,6 +244,7 @@ public static class GameLogic {
 		playerTwoFactionName = playerTwoFaction;
 		relicCheckTurns = 2;
 		hoveringUnit = null;
+		isNetworked = false;
 		
 		// Initializing SoundManager
 		GameObject soundMan = GameObject.Find("SoundManager");
@@ -475,14 +477,16 @@ public static class GameLogic {
 		#endregion
 		#region Update Clicked
 		// Double-click handling. A second left click within 0.15 s counts as a double click and
-		// opens the relic trade (Mouse2 path) for the clicked unit in IDLE. A gap over 0.2 s
-		// resets the pending click.
+		// opens the relic trade (Mouse2 path) for the clicked unit in IDLE, or when the first
+		// click selected that unit, holding a relic, for moving. A gap over 0.2 s resets the
+		// pending click.
 		GameLogic.previousUnit = selectingUnit;
 		doubleClickResetCheck();
 		if (leftClickCheck()) {
 			if (doubleClickCheck()) {
 				// currentTile was set by leftClickCheck, so it is never null here.
-				if (currentTile.isUnitStanding() && GameLogic.currentState == GAME_STATE.IDLE) {
+				if (currentTile.isUnitStanding() && (GameLogic.currentState == GAME_STATE.IDLE
+				    || selectingUnit == currentTile.getUnit() && selectingUnit.CanGiveRelic())) {
 					onSelectingUnit(KeyCode.Mouse2);
 				}
 				return;
@@ -994,8 +998,7 @@ public static class GameLogic {
 										prevMovedDirectionalDamage = dummyGunner.getDirectionDamage();
 										prevMovedDirectionalArmorPen = dummyGunner.getDirectionalArmorPen();
 										// Armour pen is subtracted here so that it lowers the
-										// cover reduction added below, where the result is clamped
-										// at 0.
+										// cover reduction added below; the result is clamped at 0.
 										directionalProtectionReduction -= prevMovedDirectionalArmorPen;
 									}
 								}    
@@ -1021,6 +1024,10 @@ public static class GameLogic {
 							directionalProtectionReduction = 0;
 						}
 						CombatTextManager.displayNextProtTag(dummyTile.getWorldPos (),directionalProtectionReduction);
+					}
+					// With no such cover, armour pen has no protection to lower: it adds no damage.
+					if(directionalProtectionReduction < 0){
+						directionalProtectionReduction = 0;
 					}
 				}	
 				
@@ -1248,9 +1255,11 @@ public static class GameLogic {
 		Ray ray = new Ray(standingTilePos, Vector3.right);
 		for (int i = 0; i < 6 ;i++) {
 			cast = Physics.RaycastAll (ray, tileScale * attackRange);
-			// Hits are handled in the order RaycastAll returns them. The first unit or breakable
-			// cover on a ray is highlighted and ends that ray; a high cover ends it without being
-			// highlighted; empty tiles and low cover are highlighted and let the ray carry on.
+			// RaycastAll returns the hits in no set order: they are handled nearest first. The
+			// first unit or breakable cover on a ray is highlighted and ends that ray; a high cover
+			// ends it without being highlighted; empty tiles and low cover are highlighted and let
+			// the ray carry on.
+			System.Array.Sort(cast, (a, b) => a.distance.CompareTo(b.distance));
 			foreach (RaycastHit hit in cast) {
 				if (hit.transform.gameObject != standingTile.tileAsset) {
 					Vector2 tileMapPos = TileMap.tileObjectNameToMapPos(hit.transform.gameObject.name);

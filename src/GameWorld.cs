@@ -645,7 +645,7 @@ public class GameWorld : MonoBehaviour
             {
                 prevHoverUnit.unitStatsSection.SetSectionUnhighlighted();
             }
-            else if (prevHoverCover != null)
+            if (prevHoverCover != null)
             {
                 prevHoverCover.hideValueBadge();
             }

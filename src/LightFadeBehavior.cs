@@ -16,7 +16,14 @@ public class LightFadeBehavior : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		// Intensity is clamped into 0..8, and swapped if the bounds are reversed.
+		// The bounds are swapped if reversed, and intensity is then clamped into 0..8.
+		if (minIntensity > maxIntensity)
+		{
+			float dummy = minIntensity;
+			minIntensity = maxIntensity;
+			maxIntensity = dummy;
+		}
+
 		if (minIntensity < 0)
 		{
 			minIntensity = 0;
@@ -25,13 +32,6 @@ public class LightFadeBehavior : MonoBehaviour
 		if (maxIntensity > 8)
 		{
 			maxIntensity = 8;
-		}
-
-		if (minIntensity > maxIntensity)
-		{
-			float dummy = minIntensity;
-			minIntensity = maxIntensity;
-			maxIntensity = dummy;
 		}
 
 		light = GetComponent<Light>();

@@ -359,6 +359,7 @@ public class LobbyCoverFlowBehavior : MonoBehaviour {
 		// if not relic exists in map, leave those information blank
 		else
 		{
+			RelicsLabel.text = string.Empty;
 		}
 		
 		// changing signature damage display

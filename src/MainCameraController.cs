@@ -292,13 +292,15 @@ public class MainCameraController : MonoBehaviour
                 float yRotMove = Vector3.Lerp(cameraTarget.transform.rotation.eulerAngles, targetRot, Time.deltaTime * (cameraSmoothRotationVelocity)).y;
                 float cameraMoveAmount = yRotMove - cameraTarget.transform.eulerAngles.y;
                 float currentRotation = cameraMoveAmount + cameraTarget.transform.eulerAngles.y;
-                // Passing 360 or going under 0 resets yaw to 0 and folds the goal into 0..360, so
-                // later lerps do not take the long way round.
+                // Passing 360 or going under 0 sets yaw to the same angle within 0..360 (0, then
+                // turned by the rest) and folds the goal into 0..360, so later lerps do not take
+                // the long way round.
                 if (currentRotation >= 360)
                 {
                     currentRotation -= 360;
                     Vector3 curTargetAngle = cameraTarget.transform.eulerAngles;
                     cameraTarget.transform.eulerAngles = new Vector3(curTargetAngle.x, 0, curTargetAngle.z);
+                    cameraTarget.transform.Rotate(Vector3.up * currentRotation);
                     if (cameraAngleTarget >= 360)
                     {
                         cameraAngleTarget -= 360;

@@ -220,8 +220,8 @@ public class NetworkMessageHandler
         if (tutorialObj == null)
             return;
         TutorialScene tutorialScene = tutorialObj.GetComponent<TutorialScene>();
-        tutorialScene.skipDialog();
-        tutorialScene.finishState();
+        if (!tutorialScene.skipDialog())
+            tutorialScene.finishState();
     }
 
     public void OnClientTutorialAction(NetworkMessage msg)

@@ -64,7 +64,7 @@ public class RelicDetailTag : MonoBehaviour
         worldPos.y = -1;
         this.transform.position = worldPos;
 
-        Vector3 pos = RootPanel.transform.position;
+        Vector3 pos = this.transform.position;
         pos.x += 7;
         RootPanel.transform.position = pos;
 

@@ -478,8 +478,8 @@ public class Tile {
     }
 
     public void applyVortex(int range) {
-        // Relics within range are pulled onto this tile; the tile itself may be in range, and the
-        // excluding flag is passed as false.
+        // Relics within range are pulled onto this tile; containCenter is false, so the range
+        // leaves out the tile itself, whose relics stay where they are.
         List<Tile> rangedTiles = TileMap.GetTilesInRange(this, range, false);
 
         foreach (Tile t in rangedTiles) {

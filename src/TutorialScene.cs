@@ -180,6 +180,9 @@ public class TutorialScene : MonoBehaviour {
         tutorialNameLabel.text = "Tutorial: " + tutorialName.Replace("\"","");
         
 
+        // A lesson loaded again replaces the markers of the earlier load.
+        if (focusArrow != null)
+            Destroy(focusArrow);
         focusArrow = Instantiate(Resources.Load<Transform>("UI/FocusArrowPrefab")).gameObject;
         focusArrow.name = "FocusArrow";
         focusArrow.transform.SetParent(this.transform);
@@ -188,6 +191,8 @@ public class TutorialScene : MonoBehaviour {
         // places them.
         focusArrow.transform.position = new Vector3(0, 500, 0);
 
+        if (focusTarget != null)
+            Destroy(focusTarget);
         focusTarget = Instantiate(Resources.Load<Transform>("UI/FocusTargetPrefab")).gameObject;
         focusTarget.name = "FocusTarget";
         focusTarget.transform.SetParent(this.transform);
@@ -277,8 +282,8 @@ public class TutorialScene : MonoBehaviour {
         {
             if(!isNetworked)
             {
-                skipDialog();
-                finishState();
+                if (!skipDialog())
+                    finishState();
             }else
             {
                 // In two-player mode the skip key only asks the server; the local dialog skip and
@@ -553,7 +558,11 @@ public class TutorialScene : MonoBehaviour {
     
      }
 
-    public void skipDialog()
+    /// <summary>
+    /// Returns true when it finished the state itself, so that the skip key does not finish the
+    /// next state too.
+    /// </summary>
+    public bool skipDialog()
     {
         if(currentDialogState == DIALOG_BOX_STATE.DISPLAYING_TEXT)
         {
@@ -579,9 +588,11 @@ public class TutorialScene : MonoBehaviour {
                 else
                 {
                     finishState();
+                    return true;
                 }
             }
         }
+        return false;
     }
 
 	public void finishState() {

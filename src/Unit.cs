@@ -498,6 +498,12 @@ public abstract class Unit
                         int.TryParse(value, out actionVal);
                         actionPoint = actionPoint - actionVal;
                         break;
+                    case "armorPenetration":
+
+                        int apVal;
+                        int.TryParse(value, out apVal);
+                        armorPenetration = armorPenetration - apVal;
+                        break;
                 }
             }
 
@@ -1565,7 +1571,7 @@ public abstract class Unit
 
     public void togglePathLine(bool mode)
     {
-        lineToWayPoint.enabled = false;
+        lineToWayPoint.enabled = mode;
     }
 
     public int getHP()
@@ -1628,10 +1634,10 @@ public abstract class Unit
 
                 /* Can't give relic to a unit out of movement range */
                 List<Vector2> potentialPath = new List<Vector2>();
-                AStarPathFinder.findPath(this.standingTile.getMapPos(), this.standingTile.getMapPos(), ref potentialPath, this.getAvailableMovementRange());
+                AStarPathFinder.findPath(this.standingTile.getMapPos(), potentialCandidate.getMapPos(), ref potentialPath, this.getAvailableMovementRange());
 
-                // A path of at most one point counts as empty. The search runs from the unit's
-                // tile to the same tile.
+                // A path of at most one point counts as empty: one step to the candidate, or none
+                // where its tile cannot be entered.
                 bool pathIsEmpty = (potentialPath.Count <= 1);
                 if (pathIsEmpty && !potentialCandidate.hasCover() && (potentialCandidate.isUnitStanding()))
                 {

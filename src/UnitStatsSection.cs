@@ -311,7 +311,7 @@ public class UnitStatsSection : MonoBehaviour, IEventSystemHandler, IPointerClic
 
 	public void UpdateHeadshot(String status) {
 		// Each call dims by a further 0.6, so two calls give 0.36; only RefreshHeadshot undoes it.
-		this.UnitHeadshot.color = new Color(this.UnitHeadshot.color.r * 0.6f, this.UnitHeadshot.color.g * 0.6f, this.UnitHeadshot.color.b * 0.6f, 255f);
+		this.UnitHeadshot.color = new Color(this.UnitHeadshot.color.r * 0.6f, this.UnitHeadshot.color.g * 0.6f, this.UnitHeadshot.color.b * 0.6f, 1f);
 
 		if (status == "inactive") {
 			this.UnitHeadshot.color = new Color(this.UnitHeadshot.color.r, this.UnitHeadshot.color.g, this.UnitHeadshot.color.b, this.UnitHeadshot.color.a * 0.5f);

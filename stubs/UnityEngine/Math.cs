@@ -159,7 +159,7 @@ namespace UnityEngine
 	{
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		internal float distance { get; set; }
+		public float distance { get; internal set; }
 	}
 
 	public struct Mathf

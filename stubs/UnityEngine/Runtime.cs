@@ -181,20 +181,22 @@ namespace UnityEngine
 			return near <= far && far >= 0;
 		}
 
+		/// <summary>As in Unity, the hits come in no set order (here, the order of the scene's objects).</summary>
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
 			foreach (BoxCollider b in Colliders())
 				if (Hit(b, ray, out float t) && t <= maxDistance) hits.Add(new RaycastHit { collider = b, distance = t });
-			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits.ToArray();
 		}
 
+		/// <summary>The nearest hit.</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
-			RaycastHit[] hits = RaycastAll(ray, maxDistance);
-			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-			return hits.Length > 0;
+			List<RaycastHit> hits = new List<RaycastHit>(RaycastAll(ray, maxDistance));
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
+			return hits.Count > 0;
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius)

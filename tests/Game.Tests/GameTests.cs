@@ -223,6 +223,11 @@ public class GameTests
 		Assert.Equal(3, Spots("ScoreboardSpots"));
 		Assert.Equal(1, Spots("PlayerOneRelics"));
 
+		// The hitter can still walk: the first click of a double click selects it for moving, and the second opens its trade.
+		play.Execute("dclick (3,3)");
+		Assert.Equal(GameLogic.GAME_STATE.TRADE_ACTION_SELECTED, GameLogic.currentState);
+		Assert.True(Tile(4, 3).tradeHighlight.activeSelf);
+
 		Assert.False(play.Failed);
 	}
 

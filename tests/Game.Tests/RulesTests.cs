@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using GamePlayer;
 using UnityEngine;
@@ -38,6 +39,10 @@ public class RulesTests
 		play.Execute("click (2,4)");
 		Assert.True(Tile(1, 5).movableHighlight.activeSelf);
 		Assert.False(Tile(2, 5).movableHighlight.activeSelf);
+		// The search keeps one entry a tile: it finds the ten steps from corner to corner within its cap.
+		List<Vector2> path = new List<Vector2>();
+		AStarPathFinder.findPath(new Vector2(0, 0), new Vector2(7, 7), ref path, 10);
+		Assert.Equal(10, path.Count);
 		play.Execute("key Escape");
 		Place(hitter, 2, 0);
 		Place(gunner, 2, 4);
@@ -92,6 +97,21 @@ public class RulesTests
 		Assert.False(Tile(2, 5).attackHighlight.activeSelf);
 		play.Execute("click (2,4)");
 		Assert.Equal(7, enemy.getHP());
+		Assert.False(play.Failed);
+	}
+
+	[Fact]
+	public void ASpeedShooterAddsOnlyItsDamageAlongItsLastMoveAtATargetWithoutLowCover()
+	{
+		// Player one's hero gunner (InfluenceSyndicate) has the first speed-shooter passive: +1 damage, +1 armour pen.
+		Commands play = Started(new[] { "Hero:0", "Hitter", "Bomber" }, Squad, factionOne: "InfluenceSyndicate");
+		Unit enemy = UnitAt(2, 7);
+		Place(enemy, 4, 4);
+
+		// One step up-right, then a shot on along that line at a hitter with no low cover before it: 3 + 1.
+		Move(play, 2, 0, 3, 1);
+		Attack(play, 3, 1, 4, 4);
+		Assert.Equal(6, enemy.getHP());
 		Assert.False(play.Failed);
 	}
 
@@ -171,6 +191,18 @@ public class RulesTests
 		Assert.False(hitter.isUnitActivated());
 		play.Execute("dclick (3,5)");
 		Assert.NotEqual(GameLogic.GAME_STATE.TRADE_ACTION_SELECTED, GameLogic.currentState);
+
+		// A bomber's third relic gives it armour pen; giving a relic away takes it back.
+		play = Started(Squad, Squad);
+		Unit bomber = UnitAt(4, 0);
+		foreach (Tile from in new[] { Tile(3, 4), Tile(6, 5) }) from.replaceRelic(Tile(4, 3));
+		Move(play, 4, 0, 4, 3);
+		Assert.Equal(1, bomber.getArmorPenetration());
+		Place(UnitAt(2, 0), 3, 3);
+		play.Execute("dclick (4,3)");
+		play.Execute("click (3,3)");
+		Assert.Equal(2, bomber.getRelicCount());
+		Assert.Equal(0, bomber.getArmorPenetration());
 		Assert.False(play.Failed);
 	}
 
