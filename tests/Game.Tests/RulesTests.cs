@@ -251,6 +251,17 @@ public class RulesTests
 		play.Execute("click EndTurnButton");
 		Assert.Equal(new[] { 5, 8 }, new[] { hitter.getHP(), enemy.getHP() });
 		Assert.False(Tile(2, 4).hasTileDamage());
+
+		// Fire (both heroes throw molotovs) burns to the end of the other side's turn: a fire thrown meanwhile takes
+		// sprites of its own too.
+		play = Started(new[] { "Hitter", "Gunner", "Hero:0" }, new[] { "Hitter", "Gunner", "Hero:0" }, factionOne: "Manufactory");
+		Move(play, 4, 0, 4, 1);
+		Attack(play, 4, 1, 3, 4);
+		Fuse(play);
+		play.Execute("click EndTurnButton");
+		Attack(play, 4, 7, 5, 4);
+		Fuse(play);
+		Assert.Equal(14, Clouds());
 		Assert.False(play.Failed);
 	}
 
