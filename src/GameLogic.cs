@@ -249,7 +249,7 @@ public static class GameLogic {
 		// Initializing SoundManager
 		GameObject soundMan = GameObject.Find("SoundManager");
 		if (soundMan == null) {
-			soundMan = ((Transform)GameObject.Instantiate(Resources.Load<Transform>("Sound/SoundManagerPrefab"))).gameObject;
+			soundMan = GameObject.Instantiate(Resources.Load<Transform>("Sound/SoundManagerPrefab")).gameObject;
 			GameObject.DontDestroyOnLoad(soundMan);
 			soundMan.name = "SoundManager";
 		}
@@ -1018,7 +1018,7 @@ public static class GameLogic {
 					
 					if (dummyTile.hasCover() && dummyTile.getCover().getCovertype() == "Low") {
 						protection = dummyTile.getCover().getProtection();
-						penetration = (int)selectingUnit.getArmorPenetration();
+						penetration = selectingUnit.getArmorPenetration();
 						directionalProtectionReduction += protection - penetration;
 						if(directionalProtectionReduction < 0){
 							directionalProtectionReduction = 0;

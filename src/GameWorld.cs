@@ -863,7 +863,7 @@ public class GameWorld : MonoBehaviour
         // "ConsumerCollective".
         var temp = factionName.Replace(" ", string.Empty);
         //Load the faction shield icon
-        SpawningUnitFactionImage.sprite = (Sprite)Resources.Load<Sprite>("UI/Faction Logos/" + temp + "Icon");
+        SpawningUnitFactionImage.sprite = Resources.Load<Sprite>("UI/Faction Logos/" + temp + "Icon");
 
         SpawningUnitClass.text = unitType.ToUpper();
         SpawningUnitName.text = unitType.ToUpper();

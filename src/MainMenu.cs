@@ -16,7 +16,7 @@ public class MainMenu : MonoBehaviour
         {
             // Made only when none exists, and renamed so that the Find above finds it after later
             // loads.
-            soundManager = ((Transform)Instantiate(Resources.Load<Transform>("Sound/SoundManagerPrefab"))).gameObject;
+            soundManager = Instantiate(Resources.Load<Transform>("Sound/SoundManagerPrefab")).gameObject;
             DontDestroyOnLoad(soundManager); soundManager.name = "SoundManager";
         }
         SoundManager.playBGM("NightClubBGM");

@@ -37,7 +37,7 @@ public class NetworkWaitingRoom : MonoBehaviour
 
 		Sprite Screenshot;
 		// The preview texture is optional; with none found, the old sprite stays.
-		Texture2D loadTexture = Resources.Load<Texture2D>("MapPreviews/" + map) as Texture2D;
+		Texture2D loadTexture = Resources.Load<Texture2D>("MapPreviews/" + map);
 		if (loadTexture != null)
 		{
 			//Change the screenshot

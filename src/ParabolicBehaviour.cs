@@ -219,7 +219,7 @@ public class ParabolicBehaviour : MonoBehaviour
         this.transform.GetComponent<TrailRenderer>().enabled = false;
 
         //Explosion Animation
-        mainExplosion = (Instantiate(Resources.Load<Transform>("UI/MainBombExplosion")) as Transform).gameObject;
+        mainExplosion = Instantiate(Resources.Load<Transform>("UI/MainBombExplosion")).gameObject;
         mainExplosion.name = bomber.getAssetName() + "MainExplosion";
         mainExplosion.transform.position = this.transform.position;
         mainExplosion.GetComponent<Animator>().Stop();
@@ -229,7 +229,7 @@ public class ParabolicBehaviour : MonoBehaviour
         sideExplosions = new List<GameObject>(19);
         for (int i = 0; i < 19; ++i)
         {
-            GameObject sideInst = (Instantiate(Resources.Load<Transform>("UI/SideBombExplosion")) as Transform).gameObject;
+            GameObject sideInst = Instantiate(Resources.Load<Transform>("UI/SideBombExplosion")).gameObject;
             sideInst.name = bomber.getAssetName() + "SideExplosion" + i;
             sideInst.transform.position = this.transform.position;
             sideInst.GetComponent<Animator>().Stop();

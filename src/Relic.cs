@@ -46,7 +46,7 @@ public class Relic
         this.shielded = false;
 
         var asset = AssetManager.mapAssetSet[mapSetName][name];
-        relicAsset = ((Transform)GameObject.Instantiate(asset)).gameObject;
+        relicAsset = GameObject.Instantiate(asset).gameObject;
 
         relicAsset.transform.parent = parent;
         relicAsset.transform.rotation = Quaternion.identity;
@@ -88,7 +88,7 @@ public class Relic
 
         //instantiates TopView asset
         var topAsset = Resources.Load<Transform>("UI/TopViewIcons/RelicTopViewIcon");
-        this.relicTopViewAsset = ((Transform)GameObject.Instantiate(topAsset)).gameObject;
+        this.relicTopViewAsset = GameObject.Instantiate(topAsset).gameObject;
         relicTopViewAsset.transform.SetParent(GameWorld.worldTransform);
 
         Vector3 iconPos = relicAsset.transform.position;

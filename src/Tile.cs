@@ -88,7 +88,7 @@ public class Tile {
         // INITIALIZATION OF HIGHLIGHT PREFABS
 		// ATTACK HIGHLIGHT
 		Transform attackHigh = Resources.Load<Transform>("Tile/OutOfMovementRangeHightlightPrefab");
-		attackHighlight = (GameObject)GameObject.Instantiate(attackHigh).gameObject;
+		attackHighlight = GameObject.Instantiate(attackHigh).gameObject;
 		attackHighlight.transform.parent = tileAsset.transform;
 		attackHighlight.transform.rotation = Quaternion.identity;
 		attackHighlight.transform.eulerAngles = new Vector3(90, 90, 0);
@@ -101,7 +101,7 @@ public class Tile {
 
 		// MOVABLE HIGHLIGHT
 		Transform movableHigh = Resources.Load<Transform>("Tile/MovementRangeHighlightPrefab");
-		movableHighlight = (GameObject)GameObject.Instantiate(movableHigh).gameObject;
+		movableHighlight = GameObject.Instantiate(movableHigh).gameObject;
 		movableHighlight.transform.parent = tileAsset.transform;
 		movableHighlight.transform.rotation = Quaternion.identity;
 		movableHighlight.name = "MovableHighlight";
@@ -114,7 +114,7 @@ public class Tile {
 
         // UNIT SELECTED HIGHLIGHT
         Transform selectHigh = Resources.Load<Transform>("Tile/unitSelectHighlightPrefab");
-        selectedHighlight = (GameObject)GameObject.Instantiate(selectHigh).gameObject;
+        selectedHighlight = GameObject.Instantiate(selectHigh).gameObject;
         selectedHighlight.transform.parent = tileAsset.transform;
         selectedHighlight.transform.rotation = Quaternion.identity;
         selectedHighlight.name = "TargetSelectedHighlight";
@@ -126,7 +126,7 @@ public class Tile {
         selectedHighlight.SetActive(false);
 
         // WAYPOINT SELECTED HIGHLIGHT
-        wayPointHighlight = (GameObject)GameObject.Instantiate(selectHigh).gameObject;
+        wayPointHighlight = GameObject.Instantiate(selectHigh).gameObject;
         wayPointHighlight.transform.parent = tileAsset.transform;
         wayPointHighlight.transform.rotation = Quaternion.identity;
         wayPointHighlight.transform.eulerAngles = new Vector3(90, 90, 0);
@@ -138,7 +138,7 @@ public class Tile {
         wayPointHighlight.SetActive(false);
 
         // TRADE HIGHLIGHT
-        tradeHighlight = (GameObject)GameObject.Instantiate(selectHigh).gameObject;
+        tradeHighlight = GameObject.Instantiate(selectHigh).gameObject;
         tradeHighlight.transform.parent = tileAsset.transform;
         tradeHighlight.transform.rotation = Quaternion.identity;
         tradeHighlight.name = "TradeHighlight";

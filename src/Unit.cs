@@ -1294,7 +1294,7 @@ public abstract class Unit
         }
         String pName = "player:" + playerID + "unit:" + unitID;
         // The panel is updated from the old hit points before they are reduced.
-        unitStatsSection.ReduceHealth(hitPoint, (int) hitPoint - damage, pName);
+        unitStatsSection.ReduceHealth(hitPoint, hitPoint - damage, pName);
         hitPoint -= damage;
         /* Play damage animation */
         if (hitPoint > 0)
