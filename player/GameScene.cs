@@ -25,8 +25,7 @@ namespace GamePlayer
 			GameObject tutorial = Go("Tutorial");
 			TutorialScene t = Add<TutorialScene>(tutorial);
 
-			GameObject world = Go("World");
-			GameWorld w = Add<GameWorld>(world);
+			GameWorld w = Add<GameWorld>(Go("World"));
 			w.tileLight = Add<Light>(Go("TileLight"));
 			w.coverLight = Add<Light>(Go("CoverLight"));
 

@@ -68,10 +68,8 @@ public class TileMap : MonoBehaviour {
         // load map properties
         string mapName = data.getString(fileName + ".mapName");
 
-        int mapsizeX = data.getInt(fileName + ".mapSize.x");
-        int mapsizeZ = data.getInt(fileName + ".mapSize.z");
-        mapWidth = mapsizeX;
-        mapLength = mapsizeZ;
+        mapWidth = data.getInt(fileName + ".mapSize.x");
+        mapLength = data.getInt(fileName + ".mapSize.z");
 
         foreach (string keyPos in keys) {
             // convert stirng to vector 2
@@ -862,15 +860,13 @@ public class TileMap : MonoBehaviour {
     public static Vector2 getTileDistance(Tile src, Tile dest) {
         Vector2 pos1 = src.getMapPos();
         Vector2 pos2 = dest.getMapPos();
-        Vector2 distance = pos2 - pos1;
-        return distance;
+        return pos2 - pos1;
     }
 
     public static float getTileWorldDistance(Tile src, Tile dest) {
         Vector3 pos1 = src.getWorldPos();
         Vector3 pos2 = dest.getWorldPos();
-        float distance = Vector3.Distance(pos2, pos1);
-        return distance;
+        return Vector3.Distance(pos2, pos1);
     }
 
     // This function use mapPos as src and dest

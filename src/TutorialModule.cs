@@ -587,10 +587,9 @@ public class TutorialModule
                 Dictionary<string, bool> UIButtonSetting = new Dictionary<string, bool>();
                 foreach (string UIButtonName in UIButtonList)
                 {
-                    string tempButtonName = UIButtonName;
                     // Each button entry needs an "interactable" value under its name.
-                    bool interactable = data.getBoolean(m_fileName + ".UIButton." + tempButtonName + ".interactable");
-                    UIButtonSetting.Add(tempButtonName, interactable);
+                    bool interactable = data.getBoolean(m_fileName + ".UIButton." + UIButtonName + ".interactable");
+                    UIButtonSetting.Add(UIButtonName, interactable);
                 }
                 newTSObj.setUIButtonSetting(UIButtonSetting);
             }
@@ -601,10 +600,9 @@ public class TutorialModule
                 Dictionary<string, bool> UIObjectSetting = new Dictionary<string, bool>();
                 foreach (string UIObjectName in UIObjectList)
                 {
-                    string tempObjectName = UIObjectName;
                     // Each object entry needs an "enable" value under its name.
-                    bool enabled = data.getBoolean(m_fileName + ".UIObject." + tempObjectName + ".enable");
-                    UIObjectSetting.Add(tempObjectName, enabled);
+                    bool enabled = data.getBoolean(m_fileName + ".UIObject." + UIObjectName + ".enable");
+                    UIObjectSetting.Add(UIObjectName, enabled);
                 }
                 newTSObj.setUIObjectSetting(UIObjectSetting);
             }
@@ -700,15 +698,14 @@ public class TutorialModule
         Dictionary<KeyCode, bool> newInput = stateList[currentStateIndex].getAllowedInput();
         foreach (KeyCode key in newInput.Keys)
         {
-            KeyCode indexKey = key;
-            bool isEnable = newInput[indexKey];
+            bool isEnable = newInput[key];
             if (isEnable)
             {
-                allowedInput.Add(indexKey);
+                allowedInput.Add(key);
             }
             else
             {
-                allowedInput.Remove(indexKey);
+                allowedInput.Remove(key);
             }
         }
     }

@@ -373,8 +373,7 @@ public class TutorialState  {
     public void setObjectiveType (string type) {
         // The string must exactly match an enum name such as "CLEAR_ALL", or Parse throws. Without
         // this call the type stays CLEAR_ALL.
-        OBJECTIVE_CLEAR_TYPE clearType = (OBJECTIVE_CLEAR_TYPE) System.Enum.Parse(typeof(OBJECTIVE_CLEAR_TYPE), type);
-        this.objectiveType = clearType;
+        this.objectiveType = (OBJECTIVE_CLEAR_TYPE) System.Enum.Parse(typeof(OBJECTIVE_CLEAR_TYPE), type);
     }
 
     public bool hasObjectives() {

@@ -1330,7 +1330,7 @@ public abstract class Unit
         List<Tile> tiles = TileMap.GetTilesInRange(getStandingTile(), range, true);
         // Remove candidate tiles that are covered or taken
         tiles.RemoveAll((tile) =>
-        { bool coverun = true; return (tile.hasCover() == coverun); });
+        { return tile.hasCover(); });
         tiles.RemoveAll((tile) =>
         { return (tile.isUnitStanding() && (tile.getUnit() != this)); });
 
@@ -1663,8 +1663,7 @@ public abstract class Unit
 
     public bool canAttackAlly()
     {
-        bool ally = true;
-        return friendlyFire == ally;
+        return friendlyFire;
     }
 
     public int getArmorPenetration()

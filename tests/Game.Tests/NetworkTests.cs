@@ -271,20 +271,17 @@ public class NetworkTests : IDisposable
 				MessageTypes.ClientMsgType.GameData, MessageTypes.ClientMsgType.Faction,
 				MessageTypes.ClientMsgType.StartGame, MessageTypes.ClientMsgType.ConfirmSpawn, MessageTypes.ClientMsgType.EndTurn })
 			{
-				short type = id;
-				client.RegisterHandler(type, msg => Got(type).Add(msg.reader.ReadString()));
+				client.RegisterHandler(id, msg => Got(id).Add(msg.reader.ReadString()));
 			}
 			foreach (short id in new[] { MessageTypes.ClientMsgType.Seed, MessageTypes.ClientMsgType.Flip, MessageTypes.ClientMsgType.PlayerReady })
 			{
-				short type = id;
-				client.RegisterHandler(type, msg => Got(type).Add(msg.ReadMessage<NetworkSystem.IntegerMessage>().value.ToString()));
+				client.RegisterHandler(id, msg => Got(id).Add(msg.ReadMessage<NetworkSystem.IntegerMessage>().value.ToString()));
 			}
 			// Game messages with their own classes, or no payload: counted only.
 			foreach (short id in new[] { MessageTypes.ClientMsgType.SelectStart, MessageTypes.ClientMsgType.UnitSpawn, MessageTypes.ClientMsgType.UnitMove,
 				MessageTypes.ClientMsgType.UnitAttack, MessageTypes.ClientMsgType.UnitRelic })
 			{
-				short type = id;
-				client.RegisterHandler(type, msg => Got(type).Add(""));
+				client.RegisterHandler(id, msg => Got(id).Add(""));
 			}
 		}
 
