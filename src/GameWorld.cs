@@ -1375,8 +1375,8 @@ public class GameWorld : MonoBehaviour
         }
         else
         {
-            Rect endTurnRect = spawnConfirmButton.GetComponent<RectTransform>().rect;
-            float x = Screen.width - endTurnRect.width + 30;
+            Rect confirmRect = spawnConfirmButton.GetComponent<RectTransform>().rect;
+            float x = Screen.width - confirmRect.width + 30;
             Vector3 position = new Vector3(x, yOfP1, 0);
             spawnConfirmButton.transform.position = position;
         }

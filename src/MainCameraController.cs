@@ -101,13 +101,13 @@ public class MainCameraController : MonoBehaviour
         #region InputHandling
 
         //NOTE: IF BlockInput IS TRUE MOST CAMERA METHODS WILL BE DISABLED PROVIDED THAT THEY PASS AN UPDATE CALL IN THE  GAMELOGIC.CS
-        bool aMove = false, bMove = false, isQOrE = false;
+        bool panKeyHeld = false, wheelScrolled = false, isQOrE = false;
         if (!blockInput)
         {
             //gets the mouse input
             if (Input.GetAxis("Mouse ScrollWheel") != 0f)
             {
-                // A manual wheel step is skipped during a smooth zoom, but bMove still cancels
+                // A manual wheel step is skipped during a smooth zoom, but wheelScrolled still cancels
                 // that zoom further down.
                 if (!cameraSmoothZooming)
                 {
@@ -133,20 +133,20 @@ public class MainCameraController : MonoBehaviour
                         Camera.main.orthographicSize = 10f;
                     }
                 }
-                bMove = true;
+                wheelScrolled = true;
             }
 
             //gets keyboard/button camera controls
             if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.UpArrow))
             {
                 Vector3 cameraMove = Vector3.left * cameraVelocity * Time.deltaTime;
-                // Keys still set aMove during a smooth move so that the move below can be
+                // Keys still set panKeyHeld during a smooth move so that the move below can be
                 // cancelled.
                 if (!cameraSmoothMoving)
                 {
                     cameraTarget.transform.Translate(cameraMove);
                 }
-                aMove = true;
+                panKeyHeld = true;
             }
             else if ((Input.GetKey(KeyCode.D) || Input.GetKey(KeyCode.DownArrow)))
             {
@@ -155,7 +155,7 @@ public class MainCameraController : MonoBehaviour
                 {
                     cameraTarget.transform.Translate(cameraMove);
                 }
-                aMove = true;
+                panKeyHeld = true;
             }
             
             if ((Input.GetKey(KeyCode.W) || Input.GetKey(KeyCode.LeftArrow)))
@@ -164,7 +164,7 @@ public class MainCameraController : MonoBehaviour
                 {
                     cameraTarget.transform.Translate(Vector3.forward * cameraVelocity * Time.deltaTime);
                 }
-                aMove = true;
+                panKeyHeld = true;
             }
             else if (Input.GetKey(KeyCode.S) || Input.GetKey(KeyCode.RightArrow))
             {
@@ -172,7 +172,7 @@ public class MainCameraController : MonoBehaviour
                 {
                     cameraTarget.transform.Translate(Vector3.back * cameraVelocity * Time.deltaTime);
                 }
-                aMove = true;
+                panKeyHeld = true;
             }
             
             //check boundaries
@@ -337,7 +337,7 @@ public class MainCameraController : MonoBehaviour
             {
                 // Pressing a pan key stops the smooth move; this frame still does one last lerp
                 // step.
-                if (aMove)
+                if (panKeyHeld)
                 {
                     cameraSmoothMoving = false;
                 }
@@ -352,7 +352,7 @@ public class MainCameraController : MonoBehaviour
             //for smooth zoom, only manipulate the camera's orthographic size
             if (cameraSmoothZooming)
             {
-                if (bMove)
+                if (wheelScrolled)
                 {
                     cameraSmoothZooming = false;
                 }

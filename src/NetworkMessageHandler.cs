@@ -271,10 +271,10 @@ public class NetworkMessageHandler
     }
     public void OnClientSelectStart(NetworkMessage msg)
     {
-        GameObject tutorialObj = GameObject.Find("LoadScene");
-        if (tutorialObj == null)
+        GameObject gameLoadObj = GameObject.Find("LoadScene");
+        if (gameLoadObj == null)
             return;
-        GameLoad gameLoad = tutorialObj.GetComponent<GameLoad>();
+        GameLoad gameLoad = gameLoadObj.GetComponent<GameLoad>();
         gameLoad.EnterFactionSelect();
     }
 
@@ -399,10 +399,10 @@ public class NetworkMessageHandler
 
     public void OnServerSeed(NetworkMessage msg)
     {
-        NetworkSystem.IntegerMessage readyMsg = msg.ReadMessage<NetworkSystem.IntegerMessage>();
+        NetworkSystem.IntegerMessage seedMsg = msg.ReadMessage<NetworkSystem.IntegerMessage>();
         // The client-sent seed is relayed so both clients seed GameLogic's RNG with the same
         // value.
-        netMan.MessageClients(readyMsg.value, MessageTypes.ClientMsgType.Seed);
+        netMan.MessageClients(seedMsg.value, MessageTypes.ClientMsgType.Seed);
     }
 	
 }

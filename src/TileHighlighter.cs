@@ -30,19 +30,19 @@ public class TileHighlighter : MonoBehaviour {
 			
 			// Emission runs from 1.5 down to -0.5; while the cosine is negative, emission is held
 			// at 0 until waitTime passes, then the cycle restarts at 1.5.
-			float oldEmission = Mathf.Cos (elapsedTime/duration) + 0.5f;
-            if(oldEmission < 0){
+			float newEmission = Mathf.Cos (elapsedTime/duration) + 0.5f;
+            if(newEmission < 0){
                 waitTimeElapsed += Time.deltaTime;
                 if (waitTimeElapsed > waitTime){
-                    oldEmission = 1.5f;
+                    newEmission = 1.5f;
 					elapsedTime = 0;
 					waitTimeElapsed = 0;
                 }
                 else{
-                    oldEmission = 0;
+                    newEmission = 0;
                 }
             }
-			emission = oldEmission;	
+			emission = newEmission;	
 		}
 	}
 

@@ -534,11 +534,9 @@ public class TutorialModule
 
                 if (data.hasKey(m_Obj + ".attackUnit"))
                 {
-                    // Despite the variable names, onTarget is passed as the attacker and with as
-                    // the receiver.
-                    string attackerUnitName = data.getString(m_Obj + ".attackUnit.onTarget").Replace("\"", string.Empty);
-                    string receiverDisplayName = data.getString(m_Obj + ".attackUnit.with").Replace("\"", string.Empty);
-                    AttackUnit newObj = new AttackUnit(attackerUnitName, receiverDisplayName);
+                    string targetName = data.getString(m_Obj + ".attackUnit.onTarget").Replace("\"", string.Empty);
+                    string withName = data.getString(m_Obj + ".attackUnit.with").Replace("\"", string.Empty);
+                    AttackUnit newObj = new AttackUnit(targetName, withName);
                     newTSObj.addObjective(newObj);
                 }
 
@@ -649,9 +647,9 @@ public class TutorialModule
 
                 if (data.hasKey(m_AI + ".attackUnit"))
                 {
-                    string attackerUnitName = data.getString(m_AI + ".attackUnit.onTarget");
+                    string targetName = data.getString(m_AI + ".attackUnit.onTarget");
                     string attackWith = data.getString(m_AI + ".attackUnit.with");
-                    AttackUnitAI newAttackAI = new AttackUnitAI(attackerUnitName, attackWith);
+                    AttackUnitAI newAttackAI = new AttackUnitAI(targetName, attackWith);
                     newTSObj.addAI(newAttackAI);
                 }
             }
@@ -1204,7 +1202,7 @@ public class TutorialModule
     /// </summary>
     public void checkMoveUnitObjAndNeedToWait()
     {
-        stateList[currentStateIndex].hasMoveUnitObjAndNeedToWait();
+        stateList[currentStateIndex].markWaitingMoveUnitsFinished();
     }
 
     public bool needToWaitMoveUnitObjective()

@@ -777,9 +777,9 @@ public class TutorialState  {
     }
 
     /// <summary>
-    /// Despite the name, this marks every waiting MoveUnit as finished, which sets done to true.
+    /// Marks every waiting MoveUnit as finished, which sets done to true.
     /// </summary>
-    public void hasMoveUnitObjAndNeedToWait() {
+    public void markWaitingMoveUnitsFinished() {
         foreach (Objective objective in objectiveList) {
             if (objective is MoveUnit) {
                 MoveUnit moveObj = objective as MoveUnit;

@@ -1629,8 +1629,8 @@ public abstract class Unit
             /* Ignore the self-tile */
             if (c.gameObject != standingTile.tileAsset)
             {
-                Vector2 ang = TileMap.tileObjectNameToMapPos(c.gameObject.name);
-                Tile potentialCandidate = TileMap.GetTileAt((int)ang.x, (int)ang.y);
+                Vector2 tileMapPos = TileMap.tileObjectNameToMapPos(c.gameObject.name);
+                Tile potentialCandidate = TileMap.GetTileAt((int)tileMapPos.x, (int)tileMapPos.y);
 
                 /* Can't give relic to a unit out of movement range */
                 List<Vector2> potentialPath = new List<Vector2>();
