@@ -172,7 +172,7 @@ public abstract class Unit
         relicCount = 0;
         relicOnStart = false;
         // There is one bonus table per relic level, up to MAX_RELIC_COUNT.
-        relicStats = new Dictionary<string, string>[3];
+        relicStats = new Dictionary<string, string>[MAX_RELIC_COUNT];
 
         pathList = null;
         pathIndex = 0;

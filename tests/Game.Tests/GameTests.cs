@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>Local play in the player's game scene, one test a job: deployment, move, attack, relics, end turn, win, camera, info screens.</summary>
+/// <summary>Local play in the player's game scene, one test each: deployment, move, attack, relics, end turn, win, camera, info screens.</summary>
 public class GameTests
 {
 	static readonly string[] Squad = { "Hitter", "Gunner", "Bomber" };
