@@ -5,10 +5,10 @@ public class MainMenuNavigation : MonoBehaviour {
     {
         // Local play drops any NetworkManager left from a network session before going to the
         // lobby.
-        GameObject photon = GameObject.Find("NetworkManager");
-        if (photon != null)
+        GameObject netManObj = GameObject.Find("NetworkManager");
+        if (netManObj != null)
         {
-            Destroy(photon);
+            Destroy(netManObj);
         }
 
         Application.LoadLevel("NewLobby");
@@ -55,10 +55,10 @@ public class MainMenuNavigation : MonoBehaviour {
 
     public void OnLoadGameClick()
     {
-        GameObject photon = GameObject.Find("NetworkManager");
+        GameObject netManObj = GameObject.Find("NetworkManager");
         // If a NetworkManager exists the load goes through the network waiting room; otherwise it
         // is a local load.
-        if (photon != null)
+        if (netManObj != null)
         {
             Application.LoadLevel("WaitingRoom");
         }

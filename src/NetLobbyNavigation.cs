@@ -63,8 +63,8 @@ public class NetLobbyNavigation : MonoBehaviour {
     /// </summary>
     public void OnHostClick()
     {
-        GameObject photon = GameObject.Find("NetworkManager");
-        if (photon != null)
+        GameObject netManObj = GameObject.Find("NetworkManager");
+        if (netManObj != null)
         {
             GameObject.Find("NetworkManager").GetComponent<NetManager>().Restart();
         }
@@ -80,8 +80,8 @@ public class NetLobbyNavigation : MonoBehaviour {
     /// </summary>
     public void OnJoinClick()
     {
-        GameObject photon = GameObject.Find("NetworkManager");
-        if (photon != null)
+        GameObject netManObj = GameObject.Find("NetworkManager");
+        if (netManObj != null)
         {
             GameObject.Find("NetworkManager").GetComponent<NetManager>().Restart();
         }
@@ -95,10 +95,10 @@ public class NetLobbyNavigation : MonoBehaviour {
     public void OnBackClick()
     {
         // Going back destroys the manager, so the menu starts without network state.
-        GameObject photon = GameObject.Find("NetworkManager");
-        if (photon != null)
+        GameObject netManObj = GameObject.Find("NetworkManager");
+        if (netManObj != null)
         {
-            Destroy(photon);
+            Destroy(netManObj);
         }
         Application.LoadLevel("Main Menu");
     }
